@@ -1,0 +1,880 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Random = UnityEngine.Random;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+using UnityEngine.PlayerLoop;
+using UnityEngine.EventSystems;
+using UnityEngine.Events;
+using UnityEngine.Networking;
+using UnityEngine.Purchasing;
+using DG.Tweening;
+
+public static class Utility
+{
+  public static List<string> ArrayListToStringList(ArrayList array)
+	{
+		List<string> new_List = new List<string>();
+		for (int i = 0; i < array.Count; i++)
+		{
+			string s = Convert.ToString(array[i]);
+			new_List.Add(s);
+		}
+		return new_List;
+	}
+	
+  public static ArrayList DoubleArrayListToArrayList(List<double[]> DoubleArrayList)
+    {
+      ArrayList arrayList = new ArrayList();
+      for (int i = 0; i < DoubleArrayList.Count; i++)
+      {
+        ArrayList arrayList1 = new ArrayList();
+        for (int j = 0; j < DoubleArrayList[i].Length; j++)
+        {
+          arrayList1.Add(DoubleArrayList[i][j]);
+        }
+        arrayList.Add(arrayList1);
+      }
+      return arrayList;
+    }
+}
+public class NestedScrollRect : ScrollRect
+{
+    bool routeToParent;
+
+    public override void OnInitializePotentialDrag(UnityEngine.EventSystems.PointerEventData eventData)
+    {
+        FindInterface.DoParentEventSystemHandler<UnityEngine.EventSystems.IInitializePotentialDragHandler>(transform, parent =>
+        {
+          parent.OnInitializePotentialDrag(eventData);
+        });
+        base.OnInitializePotentialDrag(eventData);
+    }
+ 
+    public override void OnDrag(UnityEngine.EventSystems.PointerEventData eventData)
+    {
+      if (routeToParent)
+      {
+        FindInterface.DoParentEventSystemHandler<UnityEngine.EventSystems.IDragHandler>(transform, parent =>
+        {
+          parent.OnDrag(eventData);
+        });
+      }
+      else
+      {
+          base.OnDrag(eventData);
+      }
+    }
+    public override void OnBeginDrag(UnityEngine.EventSystems.PointerEventData eventData)
+    {
+      if (!horizontal && Math.Abs(eventData.delta.x) > Math.Abs(eventData.delta.y))
+      {
+         routeToParent = true;
+      }
+      else if (!vertical && Math.Abs(eventData.delta.x) < Math.Abs(eventData.delta.y))
+      {
+         routeToParent = true;
+      }
+      else
+      {
+         routeToParent = false;
+      }
+ 
+      if (routeToParent)
+      {
+        FindInterface.DoParentEventSystemHandler<UnityEngine.EventSystems.IBeginDragHandler>(transform, parent =>
+        {
+          parent.OnBeginDrag(eventData);
+        });
+      }
+      else
+      {
+        base.OnBeginDrag(eventData);
+      }
+    }
+ 
+    public override void OnEndDrag(UnityEngine.EventSystems.PointerEventData eventData)
+    {
+      if (routeToParent)
+      {
+        FindInterface.DoParentEventSystemHandler<UnityEngine.EventSystems.IEndDragHandler>(transform, parent =>
+        {
+          parent.OnEndDrag(eventData);
+        });
+      }
+      else
+      {
+        base.OnEndDrag(eventData);
+      }
+      routeToParent = false;
+    }
+}
+public class NextButton : MonoBehaviour {
+    void Start()
+    {
+        if (!LevelLockChecker.AblePreNext())
+        {
+            this.gameObject.SetActive(false);
+        }
+
+    }
+}
+
+public class AppStoping : MonoBehaviour
+{
+    float preTime;
+    int backCount;
+    // Start is called before the first frame update
+    void Start()
+    {
+    	
+    }
+
+    public void SetNotification(string message , int delayTime , int badgeNumber = 1)
+    {
+    }
+
+    void OnApplicationPause(bool pauseStatus)
+    {
+        if (pauseStatus)
+        {
+        } else
+        {
+            print("バックグラウンド復帰時 インタースティシャルの確認");
+
+            float diff = Time.realtimeSinceStartup - preTime;
+            if (SpriteSlicer2DDemoManager.Instance && SpriteSlicer2DDemoManager.Instance.StoreShowing == true)
+            {
+                print("購入中でスルー");
+                return;
+            }
+            
+            if (ApplovinManager.Instance.IsAdShowing)
+            {
+                print("広告が再生中でスルー");
+                return;
+            }
+
+            backCount++;
+            print("backCount : " + backCount + "  diff : " + diff);
+            if (backCount == 1
+                )
+            {
+                print("最初ならなし");
+                return;
+            }
+
+            if (backCount % 3 == 0 || diff > 90)
+            {
+                print("バックグラウンド復帰時 行きます");
+                if(ApplovinManager.Instance)ApplovinManager.Instance.ShowInterstitial_Must();
+                preTime = Time.realtimeSinceStartup;
+                backCount = 0;
+
+                var giftCanvas = this.transform.GetChild(1).gameObject;
+                if (giftCanvas)
+                {
+                    giftCanvas.SetActive(true);
+                }else
+                {
+                    print("giftCanvasがねえ！");
+                }
+
+            }
+        }
+    }
+
+    public void BackGift()
+    {
+        if (HintManager.Instance)
+        {
+            HintManager.Instance.GetHint(1);
+        }
+        else
+        {
+            int remainHint = PlayerPrefs.GetInt("remainHint", 3);
+            PlayerPrefs.SetInt("remainHint", remainHint + 1);
+        }
+    }
+}
+
+public class PageScrollRect : ScrollRect {
+    public float pageWidth;
+    private int prevPageIndex;
+    private int nowPageIndex;
+
+    private int maxPageIndex;
+
+    bool routeToParent;
+
+    protected override void Awake()
+    {
+        base.Awake();
+        var layoutGroup = content.GetComponent<GridLayoutGroup>();
+        pageWidth = layoutGroup.cellSize.x + layoutGroup.spacing.x;
+        maxPageIndex = content.transform.childCount - 1;
+    }
+
+    protected override void Start()
+    {
+        int pageIndex = PlayerPrefs.GetInt("pageIndex", -1);
+
+        if (HomeSceneManager.Instance)
+        {
+            HomeSceneManager.Instance.MoveTargetPage(pageIndex);
+        }
+    }
+
+    public override void OnInitializePotentialDrag(UnityEngine.EventSystems.PointerEventData eventData)
+    {
+        FindInterface.DoParentEventSystemHandler<UnityEngine.EventSystems.IInitializePotentialDragHandler>(transform, parent =>
+        {
+          parent.OnInitializePotentialDrag(eventData);
+        });
+        base.OnInitializePotentialDrag(eventData);
+    }
+ 
+    public override void OnDrag(UnityEngine.EventSystems.PointerEventData eventData)
+    {
+      if (routeToParent)
+      {
+        FindInterface.DoParentEventSystemHandler<UnityEngine.EventSystems.IDragHandler>(transform, parent =>
+        {
+          parent.OnDrag(eventData);
+        });
+      }
+      else
+      {
+          base.OnDrag(eventData);
+      }
+    }
+    public override void OnBeginDrag(UnityEngine.EventSystems.PointerEventData eventData)
+    {
+      if (!horizontal && Math.Abs(eventData.delta.x) > Math.Abs(eventData.delta.y))
+      {
+         routeToParent = true;
+      }
+      else if (!vertical && Math.Abs(eventData.delta.x) < Math.Abs(eventData.delta.y))
+      {
+         routeToParent = true;
+      }
+      else
+      {
+         routeToParent = false;
+      }
+ 
+      if (routeToParent)
+      {
+        FindInterface.DoParentEventSystemHandler<UnityEngine.EventSystems.IBeginDragHandler>(transform, parent =>
+        {
+          parent.OnBeginDrag(eventData);
+        });
+      }
+      else
+      {
+        base.OnBeginDrag(eventData);
+      }
+    }
+ 
+    public override void OnEndDrag(UnityEngine.EventSystems.PointerEventData eventData)
+    {
+      if (routeToParent)
+      {
+        FindInterface.DoParentEventSystemHandler<UnityEngine.EventSystems.IEndDragHandler>(transform, parent =>
+        {
+          parent.OnEndDrag(eventData);
+        });
+      }
+      else
+      {
+        base.OnEndDrag(eventData);
+      }
+      routeToParent = false;
+
+        
+        
+        StopMovement();
+        var page = Mathf.RoundToInt(content.anchoredPosition.x / pageWidth);
+        if (page == prevPageIndex)
+        {
+            if (Mathf.Abs(eventData.delta.x) >= 1.0f)
+            {
+                page += (int)Mathf.Sign(eventData.delta.x);
+            }
+        }
+
+        if (page > 0)
+        {
+            page = 0;
+        }
+
+        if (page < -maxPageIndex)
+        {
+            page = -maxPageIndex;
+        }
+
+        float x = -550f + (float) page * pageWidth;
+
+
+        DOTween.To(() => content.anchoredPosition,
+                   value => content.anchoredPosition = value,
+                   new Vector2(x, content.anchoredPosition.y), 0.2f)
+            ;
+        
+
+        if (x > content.anchoredPosition.x)
+        {
+            SEManager.Instance.Slide.Play();
+        }else
+        {
+            SEManager.Instance.Slide2.Play();
+        }
+
+        prevPageIndex = page;
+
+        PlayerPrefs.SetInt("pageIndex", prevPageIndex);
+
+        if (HomeSceneManager.Instance)
+        {
+            HomeSceneManager.Instance.ChangeSprite(page);
+        }
+
+        if (PageMarkManager.Instance)
+        {
+            PageMarkManager.Instance.ChangeMark(page);
+        }
+    }
+}
+
+public class PageScrollRect2 : ScrollRect {
+}
+
+public class PlayerSetting : MonoBehaviour
+{
+    [SerializeField] private GameObject bgm;
+    [SerializeField] private GameObject se;
+    Color clearedColor;
+
+    void Start()
+    {
+        string colorString = "#FDCD43";
+        ColorUtility.TryParseHtmlString(colorString, out clearedColor);
+       
+        int isBGM = PlayerPrefs.GetInt("isEnabledBGM",0);
+        if (isBGM != 0)
+        {
+            bgm.GetComponent<Image>().color = Color.white;
+        }
+
+        int isSE = PlayerPrefs.GetInt("isEnabledSE",0);
+        if (isSE != 0)
+        {
+            se.GetComponent<Image>().color = Color.white;
+        }
+    }
+
+    public void BGMButton()
+    {
+        int isBGM = PlayerPrefs.GetInt("isEnabledBGM",0);
+        if (isBGM == 0) {
+            bgm.GetComponent<Image>().color = Color.white;
+            PlayerPrefs.SetInt("isEnabledBGM", 1);
+            MainSoundScript.Instance.SoundOff();
+        }
+        else {
+            bgm.GetComponent<Image>().color = clearedColor;
+            PlayerPrefs.SetInt("isEnabledBGM", 0);
+            MainSoundScript.Instance.SoundOn();
+        }
+
+        PlayerPrefs.Save();
+    }
+
+    public void SEButton()
+    {
+        int isSE = PlayerPrefs.GetInt("isEnabledSE",0);
+        if (isSE == 0) {
+            se.GetComponent<Image>().color = Color.white;
+            PlayerPrefs.SetInt("isEnabledSE", 1);
+            SEManager.Instance.SoundOff();
+        }
+        else {
+            se.GetComponent<Image>().color = clearedColor;
+            PlayerPrefs.SetInt("isEnabledSE", 0);
+            SEManager.Instance.SoundOn();
+        }
+
+        PlayerPrefs.Save();
+    }
+
+    public void RateButton()
+    {
+    }
+
+    public void MoreAppButton()
+    {
+    }
+
+    public void ShareButton()
+    {
+    }
+}
+
+[RequireComponent(typeof(Image))]
+public class PointerEnterScript : MonoBehaviour,IPointerEnterHandler, IPointerExitHandler
+{
+
+    public Image image { get { return GetComponent<Image>(); } }
+    public void OnPointerEnter(PointerEventData eventData)
+    {
+        if (SEManager.Instance)
+        {
+            SEManager.Instance.Cutter.Stop();
+        }
+        transform.DOScale(new Vector3(1.1f, 1.1f, 1f), 0.2f);
+    }
+
+    public void OnPointerExit(PointerEventData eventData)
+    {
+        transform.DOScale(new Vector3(1f, 1f, 1f), 0.2f);
+    }
+
+
+}
+
+[RequireComponent(typeof(Image))]
+public class PointerEnterScriptWithBack : MonoBehaviour,IPointerEnterHandler, IPointerExitHandler
+{
+
+    [SerializeField] Vector3 originalScale;
+    public Image image { get { return GetComponent<Image>(); } }
+    public void OnPointerEnter(PointerEventData eventData)
+    {
+        transform.DOScale(new Vector3(originalScale.x*1.1f, originalScale.y * 1.1f, 1f), 0.2f);
+        DOVirtual.DelayedCall(1f, () =>
+        {
+            back();
+        });
+    }
+
+    void back()
+    {
+        transform.DOScale(originalScale, 0.2f);
+    }
+
+    public void OnPointerExit(PointerEventData eventData)
+    {
+        transform.DOScale(originalScale, 0.2f);
+    }
+}
+
+namespace CompleteProject
+{
+    // Deriving the Purchaser class from IStoreListener enables it to receive messages from Unity Purchasing.
+    public class Purchaser : MonoBehaviour, IStoreListener
+    {
+        [SerializeField] GameObject restoreButton;
+        [SerializeField] Text price_5;
+        [SerializeField] Text price_25;
+        [SerializeField] Text price_50;
+        [SerializeField] Text price_infinity;
+        [SerializeField] Text price_removeAds;
+        // Product identifiers for all products capable of being purchased.
+        // Define these identifiers also on each platform's publisher dashboard (iTunes Connect, Google Play Developer Console, etc.)
+
+        // General product identifiers for the consumable and non-consumable products.
+        // Use these handles in the code to reference which product to purchase. Also use these values
+        // when defining the Product Identifiers on the store.
+        public static string kProductIDConsumable_5 = "5hints";
+        public static string kProductIDConsumable_25 = "25hints";
+        public static string kProductIDConsumable_50 = "50hints";
+        public static string kProductIDNonConsumable_removeAds = "removeads";
+        public static string kProductIDNonConsumable_infinity = "infinitehints";
+
+        // Apple App Store-specific product identifier for the subscription product.
+        private static string kProductNameAppleSubscription = "com.brarodor.slashdots";
+
+        // Google Play Store-specific product identifier subscription product.
+        private static string kProductNameGooglePlaySubscription = "com.brarodor.slashdots";
+
+        public static Purchaser Instance;
+
+        private static IStoreController m_StoreController;          // The Unity Purchasing system.
+        private static IExtensionProvider m_StoreExtensionProvider; // The store-specific Purchasing subsystems.
+        private void Awake()
+        {
+            Instance = this;
+        }
+
+        public void StoreSetup()
+        {
+            StartCoroutine(_storeSetup());
+        }
+
+        IEnumerator _storeSetup()
+        {
+            int count = 0;
+            storeSetup();
+            while (true)
+            {
+                count++;
+                print(count + "_storeSetup");
+                yield return new WaitForSecondsRealtime(0.5f);
+                if (IsInitialized())
+                {
+                    print("IsInitialized!");
+                    // 課金アイテム読み込み
+                    price_5.text = m_StoreController.products.WithID(kProductIDConsumable_5).metadata.localizedPriceString;
+                    price_25.text = m_StoreController.products.WithID(kProductIDConsumable_25).metadata.localizedPriceString;
+                    price_50.text = m_StoreController.products.WithID(kProductIDConsumable_50).metadata.localizedPriceString;
+                    price_removeAds.text = m_StoreController.products.WithID(kProductIDNonConsumable_removeAds).metadata.localizedPriceString;
+                    price_infinity.text = m_StoreController.products.WithID(kProductIDNonConsumable_infinity).metadata.localizedPriceString;
+
+                    if (Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.IPhonePlayer)
+                    {
+                        restoreButton.SetActive(true);
+                        print("restore");
+                    }
+                    yield break;
+                }
+            }
+        }
+
+        void storeSetup()
+        {
+            // If we haven't set up the Unity Purchasing reference
+            if (m_StoreController == null)
+            {
+                // Begin to configure our connection to Purchasing
+                InitializePurchasing();
+            }
+        }
+
+        public void InitializePurchasing()
+        {
+            // If we have already connected to Purchasing ...
+            if (IsInitialized())
+            {
+                // ... we are done here.
+                return;
+            }
+
+            // Create a builder, first passing in a suite of Unity provided stores.
+            var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+
+            // Add a product to sell / restore by way of its identifier.
+
+            string publickeyAndroid = "YOUR_GOOGLE_PLAY_PUBLIC_KEY";
+            print(publickeyAndroid);
+            builder.Configure<IGooglePlayConfiguration>().SetPublicKey(publickeyAndroid);
+
+            builder.AddProduct(kProductIDConsumable_5, ProductType.Consumable);
+            builder.AddProduct(kProductIDConsumable_25, ProductType.Consumable);
+            builder.AddProduct(kProductIDConsumable_50, ProductType.Consumable);
+
+
+            builder.AddProduct(kProductIDConsumable_50, ProductType.Consumable);
+
+
+            builder.AddProduct(kProductIDNonConsumable_infinity, ProductType.NonConsumable);
+
+            builder.AddProduct(kProductIDNonConsumable_removeAds, ProductType.NonConsumable);
+
+            // Kick off the remainder of the set-up with an asynchrounous call, passing the configuration
+            // and this class' instance. Expect a response either in OnInitialized or OnInitializeFailed.
+            UnityPurchasing.Initialize(this, builder);
+        }
+
+
+        private bool IsInitialized()
+        {
+            // Only say we are initialized if both the Purchasing references are set.
+            return m_StoreController != null && m_StoreExtensionProvider != null;
+        }
+
+        // 購入ボタンに割り当てている関数
+        public void BuyHints_5()
+        {
+            // Buy the consumable product using its general identifier. Expect a response either
+            // through ProcessPurchase or OnPurchaseFailed asynchronously.
+            BuyProductID(kProductIDConsumable_5);
+        }
+
+        public void BuyHints_25()
+        {
+            // Buy the consumable product using its general identifier. Expect a response either
+            // through ProcessPurchase or OnPurchaseFailed asynchronously.
+            BuyProductID(kProductIDConsumable_25);
+        }
+        public void BuyHints_50()
+        {
+            // Buy the consumable product using its general identifier. Expect a response either
+            // through ProcessPurchase or OnPurchaseFailed asynchronously.
+            BuyProductID(kProductIDConsumable_50);
+        }
+
+        public void BuyHints_Infinity()
+        {
+            // Buy the non-consumable product using its general identifier. Expect a response either
+            // through ProcessPurchase or OnPurchaseFailed asynchronously.
+            BuyProductID(kProductIDNonConsumable_infinity);
+        }
+
+        public void BuyRemoveAds()
+        {
+            // Buy the non-consumable product using its general identifier. Expect a response either
+            // through ProcessPurchase or OnPurchaseFailed asynchronously.
+            BuyProductID(kProductIDNonConsumable_removeAds);
+        }
+
+        void BuyProductID(string productId)
+        {
+            // If Purchasing has been initialized ...
+            if (IsInitialized())
+            {
+                // ... look up the Product reference with the general product identifier and the Purchasing 
+                // system's products collection.
+                Product product = m_StoreController.products.WithID(productId);
+
+                // If the look up found a product for this device's store and that product is ready to be sold ... 
+                if (product != null && product.availableToPurchase)
+                {
+                    Debug.Log(string.Format("Purchasing product asychronously: '{0}'", product.definition.id));
+                    // ... buy the product. Expect a response either through ProcessPurchase or OnPurchaseFailed 
+                    // asynchronously.
+                    m_StoreController.InitiatePurchase(product);
+                }
+                // Otherwise ...
+                else
+                {
+                    // ... report the product look-up failure situation  
+                    Debug.Log("BuyProductID: FAIL. Not purchasing product, either is not found or is not available for purchase");
+                }
+            }
+            // Otherwise ...
+            else
+            {
+                // ... report the fact Purchasing has not succeeded initializing yet. Consider waiting longer or 
+                // retrying initiailization.
+                Debug.Log("BuyProductID FAIL. Not initialized.");
+            }
+        }
+
+
+        // 購入ボタンに割り当てている関数
+
+        // 購入を復元したい場合
+        public void RestorePurchases()
+        {
+            // If Purchasing has not yet been set up ...
+            if (!IsInitialized())
+            {
+                // ... stop restoring. Consider either waiting longer, or retrying initialization.
+                return;
+            }
+
+            // If we are running on an Apple device ... 
+            if (Application.platform == RuntimePlatform.OSXPlayer ||
+                Application.platform == RuntimePlatform.IPhonePlayer)
+            {
+                // ... begin restoring purchases
+
+                // Fetch the Apple store-specific subsystem.
+                var apple = m_StoreExtensionProvider.GetExtension<IAppleExtensions>();
+                // Begin the asynchronous process of restoring purchases. Expect a confirmation response in 
+                // the Action<bool> below, and ProcessPurchase if there are previously purchased products to restore.
+                apple.RestoreTransactions((result) =>
+                {
+                    HintManager.Instance.Restored();
+
+                    // The first phase of restoration. If no more responses are received on ProcessPurchase then 
+                    // no purchases are available to be restored.
+                    print("リストアした");
+                    Debug.Log("RestorePurchases continuing: " + result + ". If no further messages, no purchases available to restore.");
+                });
+            }
+            // Otherwise ...
+            else
+            {
+                // We are not running on an Apple device. No work is necessary to restore purchases.
+                Debug.Log("RestorePurchases FAIL. Not supported on this platform. Current = " + Application.platform);
+            }
+        }
+
+        // 購入を復元したい場合
+
+        //
+        // --- IStoreListener
+        //
+
+        // Called when Unity Purchasing has been initialized
+        public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
+        {
+
+            // Purchasing has succeeded initializing. Collect our Purchasing references.
+            Debug.Log("OnInitialized: PASS");
+
+            // Overall Purchasing system, configured with products for this application.
+            m_StoreController = controller;
+            // Store specific subsystem, for accessing device-specific store features.
+            m_StoreExtensionProvider = extensions;
+        }
+
+
+        // Called when Unity Purchasing has failed to initialize
+        public void OnInitializeFailed(InitializationFailureReason error)
+        {
+            // Purchasing set-up has not succeeded. Check error for reason. Consider sharing this reason with the user.
+            Debug.Log("OnInitializeFailed InitializationFailureReason:" + error);
+        }
+
+
+        public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args)
+        {
+            print("ProcessPurchase");
+            // A consumable product has been purchased by this user.
+            if (String.Equals(args.purchasedProduct.definition.id, kProductIDConsumable_5, StringComparison.Ordinal))
+            {
+                Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));
+                // The consumable item has been successfully purchased, add 5 hints.
+
+                if (args.purchasedProduct.definition.id == kProductIDConsumable_5)
+                {
+                    HintManager.Instance.GetHint(5);
+                    print("5 変えた");
+                    ApplovinManager.Instance.TrackingPurchases("kProductIDConsumable_5" , 1);
+                }
+            }
+            else if (String.Equals(args.purchasedProduct.definition.id, kProductIDConsumable_25, StringComparison.Ordinal))
+            {
+                Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));
+                // The consumable item has been successfully purchased, add 25 hints.
+
+                if (args.purchasedProduct.definition.id == kProductIDConsumable_25)
+                {
+                    HintManager.Instance.GetHint(25);
+                    print("25 変えた");
+                    ApplovinManager.Instance.TrackingPurchases("kProductIDConsumable_25" , 4);
+                }
+            }
+            else if (String.Equals(args.purchasedProduct.definition.id, kProductIDConsumable_50, StringComparison.Ordinal))
+            {
+                Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));
+                // The consumable item has been successfully purchased, add 50 hints.
+
+                if (args.purchasedProduct.definition.id == kProductIDConsumable_50)
+                {
+                    HintManager.Instance.GetHint(50);
+                    print("50 変えた");
+                    ApplovinManager.Instance.TrackingPurchases("kProductIDConsumable_50" , 7);
+                }
+            }
+            else if (String.Equals(args.purchasedProduct.definition.id, kProductIDNonConsumable_infinity, StringComparison.Ordinal))
+            {
+                Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));
+                // The non-consumable item has been successfully purchased, add 2000 hints.
+
+                if (args.purchasedProduct.definition.id == kProductIDNonConsumable_infinity)
+                {
+                    HintManager.Instance.GetHint(2000);
+                    print("inf 変えた");
+                    ApplovinManager.Instance.TrackingPurchases("kProductIDNonConsumable_infinity" , 10);
+                }
+            }
+            else if (String.Equals(args.purchasedProduct.definition.id, kProductIDNonConsumable_removeAds, StringComparison.Ordinal))
+            {
+                Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));
+                // The non-consumable item has been successfully purchased, remove ads and add 10 hints.
+
+                if (args.purchasedProduct.definition.id == kProductIDNonConsumable_removeAds)
+                {
+                    int adsBool2 = PlayerPrefs.GetInt("IsNotAdEnabled", 0);
+                    if (adsBool2 == 1) {
+                        print("すでにリストアされてたね");
+                    }
+                    else
+                    {
+                        HintManager.Instance.GetHint(10);
+                        this.removeAds();
+                        print("remove ads 変えた");
+                        ApplovinManager.Instance.TrackingPurchases("kProductIDNonConsumable_removeAds" , 5);
+                    }
+
+
+                }
+            }
+            // Or ... an unknown product has been purchased by this user.
+            else
+            {
+                Debug.Log("PurchaseProcessingResult Else");
+            }
+
+            // Return a flag indicating whether this product has completely been received, or if the application needs 
+            // to be reminded of this purchase at next app launch. Use PurchaseProcessingResult.Pending when still 
+            // saving purchased products to the cloud, and when that save is delayed. 
+            return PurchaseProcessingResult.Complete;
+        }
+
+        void removeAds()
+        {
+            ApplovinManager.Instance.HideBanner();
+            PlayerPrefs.SetInt("IsNotAdEnabled", 1);
+            ApplovinManager.Instance.IsNotAdEnabled = true;
+        }
+
+        public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
+        {
+            // A product purchase attempt did not succeed. Check failureReason for more detail. Consider sharing 
+            // this reason with the user to guide their troubleshooting actions.
+            Debug.Log(string.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}",
+                product.definition.storeSpecificId, failureReason));
+        }
+    }
+}
+
+public class ReviewManager : SingletonMonoBehaviour<ReviewManager>
+{
+    [SerializeField, Header("-----各OSのID-----")] int _iosID;
+    [SerializeField] string _androidID;
+
+    bool _canReviewInApp;
+    public bool CanReviewInApp
+    {
+        get
+        {
+            return _canReviewInApp;
+        }
+    }
+
+    protected override void Init()
+    {
+        base.Init();
+    }
+
+    public void RequestReview()
+    {
+        Application.OpenURL("market://details?id=" + _androidID);
+
+    }
+}
+
+public class RodRotation : MonoBehaviour
+{
+    [SerializeField] public float speed ;
+
+    private void Start()
+    {
+        float force = 50000f;
+        //右方向に回転させる場合
+        gameObject.GetComponent<Rigidbody2D>().AddTorque(Input.GetAxis("Horizontal") * force);
+    }
+
+    void Update ()
+    {
+        // スピード変更
+        this.gameObject.GetComponent<Rigidbody2D>().angularVelocity = speed;
+    }
+}

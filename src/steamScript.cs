@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class SteamScript : MonoBehaviour {
+  void Start () {
+    // SteamFriends must only be called after Steam has initialised.
+    if (SteamManager.Initialized) {
+      print(1);
+      string name = Steamworks.SteamFriends.GetPersonaName();
+      Debug.Log(name);
+    }
+  }
+}
