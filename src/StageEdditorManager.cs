@@ -169,6 +169,7 @@ public class StageEdditorManager : MonoBehaviour {
             FavoUI.SetActive(true);
             FavoriteManager.Instance.SetFavo();
             shareButton.SetActive(true);
+            StageDataSaveSystem.AddCount("Count_Played", 1);
 
             MainSoundScript.Instance.Play(1);
         }
@@ -519,6 +520,11 @@ public class StageEdditorManager : MonoBehaviour {
     #region (((((Obj生成)))))
     public void InstantiateObj(int index)
     {
+        if (!IsEnableAddObj())
+        {
+            return;
+        }
+
         selectedObj = instantiateShapeOf(index);
 
         setPreSelectObj(selectedObj);

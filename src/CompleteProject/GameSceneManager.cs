@@ -339,7 +339,7 @@ public class PageScrollRect : ScrollRect {
 
         if (HomeSceneManager.Instance)
         {
-            HomeSceneManager.Instance.ChangeSprite(page);
+            HomeSceneManager.Instance.ChangeSprite(page, false);
         }
 
         if (PageMarkManager.Instance)

@@ -1,0 +1,50 @@
+// Runs the game through the host's own code (example/), in a fresh data folder for each test.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest : IDisposable
+{
+    protected readonly List<string> Log = new List<string>();
+    protected readonly string Data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+    protected GameTest()
+    {
+        Game.Output = Log.Add;
+        Game.Boot(Data);
+    }
+
+    // Saves these prefs, then starts the game again from the Title scene, as a player with that save would.
+    protected void Restart(params (string key, object value)[] prefs)
+    {
+        foreach (var (key, value) in prefs)
+        {
+            if (value is int i) PlayerPrefs.SetInt(key, i);
+            else PlayerPrefs.SetString(key, (string)value);
+        }
+        PlayerPrefs.Save();
+        Log.Clear();
+        Game.Boot(Data);
+    }
+
+    protected void Run(params string[] lines)
+    {
+        foreach (string line in lines) Assert.True(Game.Run(line), line);
+    }
+
+    protected static GameObject Obj(string name) { return Game.Find(name); }
+    protected static T Get<T>(string name) where T : class { return Game.Find<T>(name); }
+    protected bool Logged(string text) { return Log.Any(l => l.Contains(text)); }
+
+    public void Dispose()
+    {
+        Game.Output = Console.WriteLine;
+        try { Directory.Delete(Data, true); } catch (IOException) { }
+    }
+}
