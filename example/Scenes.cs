@@ -367,6 +367,9 @@ namespace Host
             CleaedEditorManager cem = Go("CleaedEditorManager").AddComponent<CleaedEditorManager>();
             cem.Set("releaseButton", Btn(c, "Release", cem.ReleaseStage).gameObject);
             Btn(c, "Back", cem.AndroidBack);
+            // Test play records from Start, so the recording share sits here too (tagged empty for "Editor").
+            EveryPlayShare ev = Go("EveryPlayShare", c).AddComponent<EveryPlayShare>();
+            Tools.AddPersistentListener(ev.gameObject.AddComponent<Button>().onClick, ev.Share);
             Btn(c, "Share", Social()._shareForEdit, true);
         }
 
