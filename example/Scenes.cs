@@ -195,7 +195,10 @@ namespace Host
             Many(Go("PageMarks", c, typeof(PageMarkManager)).transform, "Mark", 19, typeof(Image));
 
             PlayerSetting ps = Go("PlayerSetting").AddComponent<PlayerSetting>();
-            ps.Set("bgm", Btn(c, "BGM", ps.BGMButton).gameObject).Set("se", Btn(c, "SE", ps.SEButton).gameObject);
+            Button bgm = Btn(c, "BGM", ps.BGMButton), se = Btn(c, "SE", ps.SEButton);
+            // Both are tinted gold (sound on) in the scene; PlayerSetting whitens a muted one.
+            bgm.image().color = se.image().color = new Color32(0xFD, 0xCD, 0x43, 0xFF);
+            ps.Set("bgm", bgm.gameObject).Set("se", se.gameObject);
             DebugManager dbg = Go("DebugManager").AddComponent<DebugManager>();
             Btn(c, "PrefDel", dbg.PrefDel);
             Btn(c, "PrefSet", dbg.PrefSet);
