@@ -236,7 +236,11 @@ namespace Host
                     Button card = Btn(vp.content, "Card" + ++n);
                     StageInfoScript sis = card.gameObject.AddComponent<StageInfoScript>();
                     Tools.AddPersistentListener(card.onClick, sis.LoadStage);
-                    Wire(sis, null, "publishedObj", "inEditObj", "plusImage");
+                    // The plus is inside the empty-slot overlay, so it shows only on an empty slot.
+                    GameObject noData = Go("noData", card.transform);
+                    sis.Set("noData", noData).Set("plusImage", Go("plusImage", noData.transform));
+                    Wire(sis, null, "publishedObj", "inEditObj");
+                    ((RectTransform)sis.Get("copyPanelTra")).sizeDelta = new Vector2(400, 700);
                 }
             }
             string[] cats = { "My", "Rank", "New", "Search", "Favo" };
@@ -247,7 +251,8 @@ namespace Host
             {
                 Button b = Btn(cv, "Cat_" + cats[i], acts[i]);
                 catImages[i] = b.GetComponent<Image>();
-                marks[i] = Go("Mark", b.transform).Off();
+                marks[i] = Go("Mark", b.transform);
+                if (i > 0) marks[i].SetActive(false);
             }
             string[] ranks = { "Day", "Week", "Month", "All" };
             GameObject[] rankButtons = new GameObject[4];
@@ -271,7 +276,12 @@ namespace Host
             Btn(cv, "SearchByRank", u.GetStageList_Search_Rank);
             Btn(cv, "Back", u.BackToHome);
             Btn(cv, "Reload", u.ReloadMyStage);
-            Wire(u, cv, "loadingPanel", "errorPanel", "updatePanel");
+            // The panels sit on their own canvas, so they also show in the Editor, where canvas_UserStage is hidden.
+            Transform panels = Tr("canvas_Panels", u.transform);
+            foreach (string panel in new[] { "loadingPanel", "errorPanel", "updatePanel" }) u.Set(panel, Go(panel, panels).Off());
+            Wire(u, cv);
+            // As the scene starts: band 0 chosen.
+            ((Text)u.Get("levelPercentText")).text = "70%~100%";
             Btn(((GameObject)u.Get("errorPanel")).transform, "ErrorOK", u.ErrorOK);
             Close(((GameObject)u.Get("updatePanel")).transform);
             cv.gameObject.SetActive(false);
