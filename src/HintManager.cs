@@ -212,9 +212,7 @@ public class HintManager : MonoBehaviour
 
     public void AlertWatchAd()
     {
-        // The default here is 0, unlike GetHint's 3, so with no stored count the alert flag is
-        // set.
-        int rmI = PlayerPrefs.GetInt("remainHint");
+        int rmI = PlayerPrefs.GetInt("remainHint", 3);
         if (rmI <= 0)
         {
             PlayerPrefs.SetInt("alertWatchAd", 1);
