@@ -93,7 +93,9 @@ namespace Host
             BallObj("Ball_A", 0, 12, true).AddComponent<Ball>();
             // The rod ends left of Ball_B, so only Ball_A can reach it: its pieces fall clear.
             Cuttable("Rod", -4.5f, 10, 11, 1);
-            BallObj("Ball_B", 2.8f, -10, false);
+            // Ball_B rests on a stand: cutting the stand drops it into UnderEdge.
+            BallObj("Ball_B", 2.8f, -10, true);
+            Cuttable("Stand", 2.8f, -12, 4, 1);
             Go("UnderEdge", null, typeof(BoxCollider2D), typeof(UnderEdge)).At(0, -40, 100, 2).GetComponent<BoxCollider2D>().isTrigger = true;
             Btn(c, "HomeButton", Go("ButtonScript").AddComponent<ButtonScript>().Home);
             Txt(c, "StageIndex").gameObject.AddComponent<StageIndex>();

@@ -1,16 +1,91 @@
+using System;
+using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
 
-public class CuttingTests : GameTest
+// Plays from the Title scene; a swipe at x = -3 cuts the rod under Ball_A, which then falls onto Ball_B.
+public abstract class PlayTest : GameTest
 {
-    [Fact]
-    public void FirstCutOnTitlePlaysTheFirstLevelOnAFreshSave()
+    protected const string CutRod = "swipe -3 14 -3 6";
+
+    // Title: the first cut, then about 3 s to the first level (or Home when 1_1 is cleared).
+    protected void Start() { Run("swipe 5 6 5 -6", "wait 4"); }
+
+    protected void Clear() { Run(CutRod, "wait 6"); Assert.Equal("Cleared", Game.Scene); }
+
+    protected static SpriteSlicer2DDemoManager Demo { get { return SpriteSlicer2DDemoManager.Instance; } }
+    protected static string Text(string name) { return Get<UnityEngine.UI.Text>(name).text; }
+    protected static int Count(string prefix) { return Game.All().Count(go => go.name.StartsWith(prefix)); }
+
+    // Runs frames until the condition holds (at most the given seconds); returns whether it did.
+    protected static bool Until(Func<bool> done, float seconds = 5)
     {
-        Assert.Equal("Title", Game.Scene);
+        for (float t = 0; t < seconds; t += Game.Dt) { if (done()) return true; Game.Frame(); }
+        return done();
+    }
+}
+
+public class CuttingTests : PlayTest
+{
+    [Theory]
+    [InlineData(0, "1_1")]
+    [InlineData(2, "Home")]
+    public void FirstCutOnTitleMovesTheStartPartAwayAndOpensTheNextScene(int status, string scene)
+    {
+        Restart(("status1_1", status));
+        float under = Obj("CutStartUnder").transform.position.y;
         Run("swipe 5 6 5 -6");
-        Assert.NotNull(Obj("StartPart1"));
-        Run("wait 4");
-        Assert.Equal("1_1", Game.Scene);
+        Assert.Null(Obj("StartPart"));
+        Assert.NotNull(Obj("StartPart2"));
+        Run("wait 2");
+        Assert.Equal("Title", Game.Scene);
+        Assert.True(Obj("CutStartUnder").transform.position.y < under - 5);
+        Run("wait 2");
+        Assert.Equal(scene, Game.Scene);
+        if (scene == "1_1") Assert.Equal("BGM_Stage", MainSoundScript.Instance.AS.clip.name);
+    }
+
+    [Fact]
+    public void SwipeAcrossTheRodCutsItIntoTwoFallingHalvesAndCountsOne()
+    {
+        Start();
+        Assert.Equal("3", Text("Count"));
+        Run(CutRod);
+        Assert.Null(Obj("Rod"));
+        float y = Obj("Rod2").transform.position.y;
+        Run("wait 0.3");
+        Assert.True(Obj("Rod1").transform.position.y < 9.5f && Obj("Rod2").transform.position.y < y);
+        Assert.Equal("2", Text("Count"));
+        Assert.Equal(1, Demo.CutCount);
+    }
+
+    [Theory]
+    [InlineData("swipe 15 20 15 14")]
+    [InlineData("press -3 14", "release")]
+    public void InputThatCrossesNoPartCutsAndCountsNothing(params string[] input)
+    {
+        Start();
+        Run(input);
+        Assert.NotNull(Obj("Rod"));
+        Assert.Equal(0, Count("Rod1"));
+        Assert.Equal("3", Text("Count"));
+    }
+
+    [Fact]
+    public void OnceNoCutsAreLeftASwipeCutsNothingShowsRestartAndBouncesTheCount()
+    {
+        Start();
+        Run(CutRod, "swipe -8 14 -8 6", "swipe -6 14 -6 6");
+        Assert.Equal("0", Text("Count"));
+        Assert.False(Obj("Restart").activeSelf);
+        int parts = Count("Rod");
+        Run("swipe -9 14 -9 4");
+        Assert.Equal(parts, Count("Rod"));
+        Assert.Equal("0", Text("Count"));
+        Assert.True(Obj("Restart").activeSelf);
+        Assert.True(Obj("Count").transform.localScale.y > 1.1f);
+        Run("wait 1");
+        Assert.Equal(Vector2.one, (Vector2)Obj("Count").transform.localScale);
     }
 }
