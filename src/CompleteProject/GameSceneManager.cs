@@ -297,8 +297,11 @@ public class PageScrollRect : ScrollRect {
         
         
         StopMovement();
-        // The keys, the page buttons and the restored page move it too; each saves the page it is on.
-        prevPageIndex = PlayerPrefs.GetInt("pageIndex", -1);
+        // On Home the keys, the page buttons and the restored page move it too; each saves the page it is on.
+        if (HomeSceneManager.Instance)
+        {
+            prevPageIndex = PlayerPrefs.GetInt("pageIndex", -1);
+        }
         var page = Mathf.RoundToInt(content.anchoredPosition.x / pageWidth);
         if (page == prevPageIndex)
         {
