@@ -300,7 +300,7 @@ namespace Host
                .Set("Balls", Prefabs.Balls).Set("Axes", Prefabs.Axes).Set("Rods", Prefabs.Rods).Set("Rods_Cant", Prefabs.RodsCant)
                .Set("Cubes", Prefabs.Cubes).Set("Specials", Prefabs.Specials).Set("DemoManagerObj", dm.gameObject);
 
-            // Edit-time UI: the parts menu below, title, start, layer, cuts and back above, the weight panel.
+            // Edit-time UI: the parts menu below, title, start, layer and cuts above, the weight panel.
             Transform edit = Tr("InEditUI", c), under = Tr("UnderMenu", edit), top = Tr("TopMenu", edit);
             int[][] shapes = { new[] { -1, -2 }, new[] { 0, 1 }, new[] { 10, 11, 20 }, new[] { 30 }, new[] { 40 } };
             GameObject[] cats = new GameObject[5];
@@ -327,7 +327,7 @@ namespace Host
             Btn(rc.transform, "RemainMinus", rc.Minus);
             Wire(rc);
 
-            // Play-time UI stays outside InEditUI and the manager's own object, which StartStage hides.
+            // Play-time UI stays outside InEditUI and the manager's own object, which StartStage hides (back too: a published stage is left during play).
             SocialC social = Social();
             // FavoriteManager sits on an active object so it wakes; its mark is in FavoUI, shown only for published stages.
             Transform favo = Tr("FavoUI", c);
@@ -353,7 +353,7 @@ namespace Host
                .Set("saveCheck", save.gameObject.Off()).Set("idButton", id.gameObject.Off()).Set("idText", Txt(id, "IdText"))
                .Set("playStartButton", Btn(top, "Start", sem.StartStage).gameObject).Set("playStopButton", Btn(c, "Stop", sem.StopStage).gameObject.Off())
                .Set("layerChangeButton", layer.gameObject).Set("FavoUI", favo.gameObject.Off()).Set("remainButton", rc.gameObject)
-               .Set("shareButton", Btn(c, "EditShare", social._shareForEdit, false).gameObject.Off()).Set("quitButton", Btn(top, "Quit", sem.BackButtonPressed).gameObject)
+               .Set("shareButton", Btn(c, "EditShare", social._shareForEdit, false).gameObject.Off()).Set("quitButton", Btn(c, "Quit", sem.BackButtonPressed).gameObject)
                .Set("panel_CantAdd", cantAdd.gameObject.Off()).Set("activatePanel", Btn(c, "ActivatePanel", sem.ActivateStageObjs).gameObject.Off())
                .Set("CantCutArias", new[] { Go("CantCutLeft", c, typeof(Image)).GetComponent<Image>(), Go("CantCutRight", c, typeof(Image)).GetComponent<Image>() });
             Wire(sem, c);
