@@ -166,7 +166,7 @@ public class EditorTests : GameTest
         Assert.True(Obj("SaveCheck").activeSelf);
         Run("click NoSave", "wait 3");
         Assert.Equal("UserStage", Game.Scene);
-        Assert.True(Obj("Card1/plusImage").activeSelf);
+        Assert.True(Obj("Card1/noData/plusImage").activeSelf);
         ToEditor();
         Add(2, 10, 3, 4);
         Run("type TitleField Bridge", "click RemainMinus", "click Quit", "click SaveNew", "wait 3");
@@ -179,7 +179,7 @@ public class EditorTests : GameTest
         Assert.Equal("Bridge", Get<Text>("TitlePlaceholder").text);
         Run("type TitleField Arch", "click Quit", "click SaveOverwrite", "wait 3");
         Assert.Equal("Arch", Obj("Card1/titleText").GetComponent<Text>().text);
-        Assert.True(Obj("Card2/plusImage").activeSelf);
+        Assert.True(Obj("Card2/noData/plusImage").activeSelf);
     }
 
     [Fact]
