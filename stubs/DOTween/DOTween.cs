@@ -59,13 +59,6 @@ namespace DG.Tweening
             catch (Exception e) { Debug.LogWarning("An error inside a tween callback was taken care of: " + e); }
         }
 
-        public void Kill(bool complete = false)
-        {
-            if (dead) return;
-            if (complete && loops >= 0) Step(float.PositiveInfinity);
-            dead = true;
-        }
-
         static float Eval(Ease e, float t)
         {
             switch (e)

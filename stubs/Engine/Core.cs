@@ -205,9 +205,6 @@ namespace UnityEngine
             c.Step();
             return c;
         }
-
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopAllCoroutines() { foreach (Coroutine c in World.coroutines) if (c.owner == this) c.done = true; }
     }
 
     public class Transform : Component, IEnumerable
@@ -435,7 +432,6 @@ namespace UnityEngine
         internal static Vector3 mousePos, hostMousePos;
         internal static HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>(), hostKeys = new HashSet<KeyCode>();
         internal static Touch[] touchList = new Touch[0], hostTouches;
-        internal static Dictionary<string, float> axes = new Dictionary<string, float>();
 
         internal static void BeginFrame()
         {
@@ -463,7 +459,8 @@ namespace UnityEngine
         public static bool GetKey(string name) { return GetKey(keyOf(name)); }
         public static int touchCount { get { return touchList.Length; } }
         public static Touch GetTouch(int index) { return touchList[index]; }
-        public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
+        // A touch screen has no joystick or arrow axes.
+        public static float GetAxis(string axisName) { return 0f; }
 
         static KeyCode keyOf(string name)
         {
@@ -559,7 +556,6 @@ namespace UnityEngine
             Input.hostMouse = Input.mouseHeld = Input.mouseWasHeld = false;
             Input.hostKeys.Clear();
             Input.keysHeld.Clear();
-            Input.axes.Clear();
             Input.hostTouches = null;
             Directory.CreateDirectory(dataDir);
             Application.persistentDataPath = dataDir;
@@ -586,7 +582,6 @@ namespace UnityEngine
         public static void SetMouse(bool held, Vector2 screenPosition) { Input.hostMouse = held; Input.hostMousePos = screenPosition; }
         public static void SetTouches(params Touch[] touches) { Input.hostTouches = touches; }
         public static void PressKey(KeyCode key) { Input.hostKeys.Add(key); }
-        public static void SetAxis(string axisName, float value) { Input.axes[axisName] = value; }
         public static void Sleep(float seconds) { Time.realtimeSinceStartup += seconds; }
 
         public static void Pause(bool paused)

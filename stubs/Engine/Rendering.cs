@@ -38,9 +38,7 @@ namespace UnityEngine
     {
         Vector3[] positions = { Vector3.zero, Vector3.zero };
         public bool useWorldSpace = true;
-        public int positionCount { get => positions.Length; set => Array.Resize(ref positions, Math.Max(0, value)); }
         public void SetPosition(int i, Vector3 p) { if (i >= 0 && i < positions.Length) positions[i] = p; }
-        public Vector3 GetPosition(int i) => i >= 0 && i < positions.Length ? positions[i] : Vector3.zero;
         public override Bounds bounds
         {
             get
@@ -62,7 +60,6 @@ namespace UnityEngine
             => new Sprite { _tex = texture, _rect = rect, _pivot = pivot, _ppu = pixelsPerUnit, name = texture != null ? texture.name : "" };
         public Texture2D texture => _tex;
         public Rect rect => _rect;
-        public Rect textureRect => _rect;
         // In pixels from the rect's bottom-left, as in Unity.
         public Vector2 pivot => Vector2.Scale(_rect.size, _pivot);
         public float pixelsPerUnit => _ppu;
@@ -94,7 +91,6 @@ namespace UnityEngine
             if (x < 0 || y < 0 || x >= width || y >= height) return;
             Color32 k = c; if (noAlpha) k.a = 255; px[y * width + x] = k;
         }
-        public Color GetPixel(int x, int y) => px.Length == 0 ? Color.clear : (Color)px[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
         // Reads from the screen, which is blank (opaque black).
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
         {

@@ -54,7 +54,6 @@ namespace GoogleMobileAds.Api
     public class Reward : EventArgs
     {
         public string Type = "coins";
-        public double Amount = 1;
     }
 
     public class BannerView
