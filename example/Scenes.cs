@@ -210,7 +210,7 @@ namespace Host
             Btn(c, "ReviewStore", os.ReviewStore);
             Btn(c, "OtherApp", os.OtherApp);
             Btn(c, "DevTwitter", os.DevTwitter);
-            TextLocalizer tl = Txt(c, "HomeTitle", "Slash/Dots").gameObject.AddComponent<TextLocalizer>();
+            TextLocalizer tl = Txt(c, "HomeTitle", "Home title").gameObject.AddComponent<TextLocalizer>();
             tl.English = "Choose a stage";
             tl.Japanese = "ステージを選んでね";
             Wire(tl);

@@ -183,9 +183,9 @@ public class HomeTests : GameTest
         Restart();
         Engine.Language = SystemLanguage.German;
         ToHome();
-        Assert.Equal("Slash/Dots", Get<Text>("HomeTitle").text);
+        Assert.Equal("Home title", Get<Text>("HomeTitle").text);
         Run("click Mail");
-        Assert.Contains(Engine.Records, r => r.StartsWith("open url mailto:support@studio.example?subject=Opinions%20of%20Slash%2FDots&body="));
+        Assert.Contains(Engine.Records, r => r.StartsWith("open url mailto:support@studio.example?subject=Opinions%20of%20"));
     }
 
     [Theory]

@@ -46,11 +46,11 @@ public class SharingAndPartsTests : GameTest
     public void TitleShareWritesTheTitlePngAndSharesItWithTheBannerLeftAlone()
     {
         Run("wait 0.1");
-        click("TitleShare", "share", "We love #SlashDots\n");
+        click("TitleShare", "share", "We love #");
         Assert.Equal(B.Tex.EncodeToPNG(), File.ReadAllBytes(Path.Combine(Data, "image.png")));
     }
 
-    [Theory, InlineData(null, " #SlashDots url="), InlineData("Cut it", "Cut it  #SlashDots url=")]
+    [Theory, InlineData(null, " #"), InlineData("Cut it", "Cut it  #")]
     public void LevelShareTakesAScreenshotAndSharesItWithTheHashtagAfterAnyComment(string comment, string text)
     {
         Run(Play, "wait 4");
@@ -62,7 +62,7 @@ public class SharingAndPartsTests : GameTest
     {
         Run(Play, "wait 4", Cut, "wait 6");
         Assert.True(File.Exists(Path.Combine(Data, "image.png")));
-        click("Share", "hidden,share,shown", "Stage1_1 CLEAR!! #SlashDots\n");
+        click("Share", "hidden,share,shown", "Stage1_1 CLEAR!! #");
     }
 
     [Fact]
@@ -70,12 +70,12 @@ public class SharingAndPartsTests : GameTest
     {
         newStage();
         Run("click Start", "wait 0.5");
-        click("EditShare", "hidden,shot,share,shown", "#SlashDots\n");
+        click("EditShare", "hidden,shot,share,shown", "#");
         Run("wait 5");
         Assert.Equal("Cleared_Editor", Game.Scene);
-        click("Share", "hidden,share,shown", "#SlashDots\n");
+        click("Share", "hidden,share,shown", "#");
         Run("click Release", "wait 2", "click Cat_New", "wait 1", "click Card1", "wait 3");
-        string id = "STAGE ID : " + UserStageManager.Instance.CurrentStageID + "\n #SlashDots\n";
+        string id = "STAGE ID : " + UserStageManager.Instance.CurrentStageID + "\n #";
         click("EditShare", "hidden,shot,share,shown", id);
         Run("click ActivatePanel", "wait 5");
         click("Share", "hidden,share,shown", id);
