@@ -394,7 +394,10 @@ public class SpriteSlicer2DDemoManager : MonoBehaviour
 
                 // This static method is the knife that cuts up the game objects.
                 SpriteSlicer2D.SliceAllSprites(cutStartVec, cutEndVec, true, ref m_SlicedSpriteInfo);
-                if (m_SlicedSpriteInfo.Count > 0) PlusCount();
+                if (m_SlicedSpriteInfo.Count > 0)
+                {
+                    PlusCount();
+                }
 
                 SEManager.Instance.Cutter.Stop();
 
