@@ -65,6 +65,8 @@ namespace Host
             return go;
         }
 
+        static void Review() { Go("ReviewManager").AddComponent<ReviewManager>().Set("_androidID", "com.examplestudio.game"); }
+
         static SocialC Social() { return Wire(Go("SocialC").AddComponent<SocialC>()); }
 
         static void Title()
@@ -138,6 +140,9 @@ namespace Host
             Close(((GameObject)cl.Get("rateMe")).transform);
             Txt(c, "CutRemain").gameObject.AddComponent<CutRemain>();
             Txt(c, "StageIndex").gameObject.AddComponent<StageIndex>();
+            // The recording share (test play in the editor records too; its stage is tagged empty there).
+            EveryPlayShare ev = Go("EveryPlayShare", c).AddComponent<EveryPlayShare>();
+            Tools.AddPersistentListener(ev.gameObject.AddComponent<Button>().onClick, ev.Share);
             return cl;
         }
 
@@ -148,10 +153,8 @@ namespace Host
             Btn(c, "Next", cl.ReverseAndLoadScene, 0).gameObject.AddComponent<NextButton>();
             Btn(c, "Retry", cl.ReverseAndLoadScene, 1).gameObject.AddComponent<PointerEnterScriptWithBack>().Set("originalScale", Vector3.one);
             Btn(c, "Home", cl.ReverseAndLoadScene, 2);
-            EveryPlayShare ev = Go("EveryPlayShare", c).AddComponent<EveryPlayShare>();
-            Tools.AddPersistentListener(ev.gameObject.AddComponent<Button>().onClick, ev.Share);
             Btn(c, "Share", Social()._shareForCleared);
-            Go("ReviewManager").AddComponent<ReviewManager>().Set("_androidID", "com.examplestudio.game");
+            Review();
         }
 
         static void Home()
@@ -214,7 +217,7 @@ namespace Host
             tl.English = "Choose a stage";
             tl.Japanese = "ステージを選んでね";
             Wire(tl);
-            Go("ReviewManager").AddComponent<ReviewManager>().Set("_androidID", "com.examplestudio.game");
+            Review();
             Btn(c, "UserStage", usm.MoveSceneWithoutAnim, "UserStage").gameObject.AddComponent<PointerEnterScript>();
         }
 
@@ -382,9 +385,6 @@ namespace Host
             CleaedEditorManager cem = Go("CleaedEditorManager").AddComponent<CleaedEditorManager>();
             cem.Set("releaseButton", Btn(c, "Release", cem.ReleaseStage).gameObject);
             Btn(c, "Back", cem.AndroidBack);
-            // Test play records from Start, so the recording share sits here too (tagged empty for "Editor").
-            EveryPlayShare ev = Go("EveryPlayShare", c).AddComponent<EveryPlayShare>();
-            Tools.AddPersistentListener(ev.gameObject.AddComponent<Button>().onClick, ev.Share);
             Btn(c, "Share", Social()._shareForEdit, true);
         }
 

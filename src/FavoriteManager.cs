@@ -27,18 +27,14 @@ public class FavoriteManager : MonoBehaviour {
   }
 
   /// <summary>
-  /// Saves the mark when it differs from the state the published stage was opened with. reloadList
-  /// also shows the favourites list again once the change is saved.
+  /// Saves the mark when it differs from the state the published stage was opened with.
   /// </summary>
-  public void FavoCheckInBack( bool reloadList ) {
+  public void FavoCheckInBack( bool isReload ) {
     UserStageManager usm = UserStageManager.Instance;
     if ( !usm.CurrentIsReleased || isFavo == usm.IsCurrentFovo ) {
       return;
     }
     StageDataSaveSystem.SaveFavo( isFavo );
     usm.IsCurrentFovo = isFavo;
-    if ( reloadList ) {
-      StageDataSaveSystem.LoadStageList_Favo( usm.FavoIDList );
-    }
   }
 }

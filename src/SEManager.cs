@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Persistent sound-effect player. Copies made by later scenes destroy themselves, as MainSoundScript's do.
 /// </summary>
-public class SEManager : MonoBehaviour
+public class SEManager : SingletonMonoBehaviourWithDestroy<SEManager>
 {
     public AudioSource Roll;
     public AudioSource Bump;
@@ -18,35 +18,15 @@ public class SEManager : MonoBehaviour
     public AudioSource Mistake;
     public AudioSource StagePressed;
 
-    private static SEManager instance = null;
-
-    public static SEManager Instance
+    protected override void Awake()
     {
-        get
-        {
-            return instance;
-        }
-    }
-
-    void Awake()
-    {
-        if (instance != null && instance != this)
-        {
-            Destroy(this.gameObject);
-            return;
-        }
-        else
-        {
-            instance = this;
-        }
+        base.Awake();
 
         // Any non-zero value mutes the sound effects, as PlayerSetting writes it.
-        if (PlayerPrefs.GetInt("isEnabledSE", 0) != 0)
+        if (this == Instance && PlayerPrefs.GetInt("isEnabledSE", 0) != 0)
         {
             SoundOff();
         }
-
-        DontDestroyOnLoad(gameObject);
     }
 
     public void SoundOn()

@@ -23,7 +23,7 @@ public class AdsAndStoreTests : GameTest
         var all = new List<(string, object)>(prefs) { ("status1_1", 2), ("AdEnabledCheckerNotFirst", 1) };
         if (hints != null) all.Add(("remainHint", hints.Value));
         Restart(all.ToArray());
-        Run("swipe 5 6 5 -6", "wait 4", "click " + level, "wait 3");
+        Run(CutStartPart, "wait 4", "click " + level, "wait 3");
         Assert.Equal(level, Game.Scene);
     }
 
@@ -149,10 +149,10 @@ public class AdsAndStoreTests : GameTest
     public void NextAfterAClearShowsAnInterstitialExceptAfterTheFirstFiveStages()
     {
         Play(3, "1_5");
-        Run("swipe -3 14 -3 6", "wait 6", "click Next", "wait 3");
+        Run(CutRod, "wait 6", "click Next", "wait 3");
         Assert.Equal("1_6", Game.Scene);
         Assert.Equal(0, Count(Inter));
-        Run("swipe -3 14 -3 6", "wait 6", "click Next", "wait 3");
+        Run(CutRod, "wait 6", "click Next", "wait 3");
         Assert.Equal(1, Count(Inter));
     }
 

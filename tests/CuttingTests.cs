@@ -7,10 +7,8 @@ using Xunit;
 // Plays from the Title scene; a swipe at x = -3 cuts the rod under Ball_A, which then falls onto Ball_B.
 public abstract class PlayTest : GameTest
 {
-    protected const string CutRod = "swipe -3 14 -3 6";
-
     // Title: the first cut, then about 3 s to the first level (or Home when 1_1 is cleared).
-    protected void Start() { Run("swipe 5 6 5 -6", "wait 4"); }
+    protected void Start() { Run(CutStartPart, "wait 4"); }
 
     protected void Clear() { Run(CutRod, "wait 6"); Assert.Equal("Cleared", Game.Scene); }
 
@@ -35,7 +33,7 @@ public class CuttingTests : PlayTest
     {
         Restart(("status1_1", status));
         float under = Obj("CutStartUnder").transform.position.y;
-        Run("swipe 5 6 5 -6");
+        Run(CutStartPart);
         Assert.Null(Obj("StartPart"));
         Assert.NotNull(Obj("StartPart2"));
         Run("wait 2");

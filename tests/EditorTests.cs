@@ -20,7 +20,7 @@ public class EditorTests : GameTest
     // From the start: Home, UserStage, then a card (the first is a new stage while the list is empty).
     void ToEditor(string card = "Card1")
     {
-        if (Game.Scene == "Title") Run("swipe 5 6 5 -6", "wait 4", "click UserStage", "wait 3");
+        if (Game.Scene == "Title") Run(CutStartPart, "wait 4", "click UserStage", "wait 3");
         Run("click " + card, "wait 2");
         Assert.Equal("Editor", Game.Scene);
     }

@@ -11,6 +11,9 @@ using Xunit;
 
 public abstract class GameTest : IDisposable
 {
+    // The first cut on Title; the cut of 1_1's rod under Ball_A, which then falls onto Ball_B.
+    protected const string CutStartPart = "swipe 5 6 5 -6", CutRod = "swipe -3 14 -3 6";
+
     protected readonly List<string> Log = new List<string>();
     protected readonly string Data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 

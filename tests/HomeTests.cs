@@ -18,7 +18,7 @@ public class HomeTests : GameTest
 
     void ToHome()
     {
-        Run("swipe 5 6 5 -6");
+        Run(CutStartPart);
         while (Game.Scene != "Home") Game.Frame();
         Run("wait 1.5");
     }
@@ -42,7 +42,7 @@ public class HomeTests : GameTest
     public void ChoosingALevelOnHome()
     {
         Restart(("status1_1", 2), ("status1_2", 2), ("isAnnounced", 1), ("pageIndex", -3));
-        Run("swipe 5 6 5 -6");
+        Run(CutStartPart);
         while (Game.Scene != "Home") Game.Frame();
         Game.Frame();
         Assert.True(Obj("Levels").transform.localPosition.x > 1000);

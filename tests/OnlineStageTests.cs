@@ -27,7 +27,7 @@ public class OnlineStageTests : GameTest
         var user = new { objectId = "u", createDate = "2020-01-01T00:00:00.000Z", UserID = "me", UserName = "Me", FavoIDList = new[] { "B" } };
         File.WriteAllText(Path.Combine(Data, "ncmb.json"), JsonSerializer.Serialize(new { StageData = stages, UserData = new[] { user } }));
         Restart(("status1_1", 2), ("UserID", "me"));
-        Run("swipe 5 6 5 -6", "wait 4", "click UserStage", "wait 2.5");
+        Run(CutStartPart, "wait 4", "click UserStage", "wait 2.5");
         Assert.Equal("UserStage", Game.Scene);
     }
 
@@ -146,7 +146,7 @@ public class OnlineStageTests : GameTest
     {
         Restart(("status1_1", 2));
         NCMB.NCMBSettings.Offline = true;
-        Run("swipe 5 6 5 -6", "wait 4", "click UserStage", "wait 2.5");
+        Run(CutStartPart, "wait 4", "click UserStage", "wait 2.5");
         Assert.True(Obj("errorPanel").activeInHierarchy);
         Run("click ErrorOK", "wait 1");
         Assert.Equal("Home", Game.Scene);

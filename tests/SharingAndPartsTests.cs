@@ -11,8 +11,6 @@ using Xunit;
 
 public class SharingAndPartsTests : GameTest
 {
-    const string Play = "swipe 5 6 5 -6", Cut = "swipe -3 14 -3 6";
-
     // Banner, screenshot and share records since n, in short: "hidden,shot,share,shown".
     static string steps(int n)
     {
@@ -38,7 +36,7 @@ public class SharingAndPartsTests : GameTest
     // From Title to the editor with a new stage: Ball_A above Ball_B, so test play clears it.
     void newStage()
     {
-        Run(Play, "wait 4", "click HomeButton", "wait 3", "click UserStage", "wait 3", "click Cat_My", "wait 1", "click Card1", "wait 3",
+        Run(CutStartPart, "wait 4", "click HomeButton", "wait 3", "click UserStage", "wait 3", "click Cat_My", "wait 1", "click Card1", "wait 3",
             "click Part-1", "press 0 0", "move 0 5", "move 0 10", "release", "click Part-2");
     }
 
@@ -53,14 +51,14 @@ public class SharingAndPartsTests : GameTest
     [Theory, InlineData(null, " #"), InlineData("Cut it", "Cut it  #")]
     public void LevelShareTakesAScreenshotAndSharesItWithTheHashtagAfterAnyComment(string comment, string text)
     {
-        Run(Play, "wait 4");
+        Run(CutStartPart, "wait 4");
         shares(() => { if (comment == null) Run("click Share"); else SocialC.Instance._share(comment); }, "hidden,shot,share,shown", text);
     }
 
     [Fact]
     public void ClearedShareSharesTheClearTextWithTheScreenshotAlreadyTaken()
     {
-        Run(Play, "wait 4", Cut, "wait 6");
+        Run(CutStartPart, "wait 4", CutRod, "wait 6");
         Assert.True(File.Exists(Path.Combine(Data, "image.png")));
         click("Share", "hidden,share,shown", "Stage1_1 CLEAR!! #");
     }
@@ -91,11 +89,11 @@ public class SharingAndPartsTests : GameTest
     [Fact]
     public void EachLevelRecordsAfreshAndTheClearedShareTagsTheStageAndPlaysItBack()
     {
-        Run(Play, "wait 4");
+        Run(CutStartPart, "wait 4");
         Assert.True(Everyplay.IsRecording());
-        Run(Cut, "wait 6");
+        Run(CutRod, "wait 6");
         int n = Engine.Records.Count;
-        Run("click Next", "wait 3", Cut, "wait 6");
+        Run("click Next", "wait 3", CutRod, "wait 6");
         Assert.Equal("Cleared", Game.Scene);
         Run("click EveryPlayShare");
         Assert.Equal(new[] { "everyplay recording stopped", "everyplay recording started", "everyplay metadata stagename=1_2", "everyplay recording stopped", "everyplay play last recording" }, everyplay(n));
@@ -104,9 +102,9 @@ public class SharingAndPartsTests : GameTest
     [Fact]
     public void ClearedDropsTheRecordingShareWhenNothingIsRecorded()
     {
-        Run(Play, "wait 4");
+        Run(CutStartPart, "wait 4");
         Everyplay.StopRecording();
-        Run(Cut, "wait 6");
+        Run(CutRod, "wait 6");
         Assert.Equal("Cleared", Game.Scene);
         Assert.Null(Obj("EveryPlayShare"));
     }
@@ -169,7 +167,7 @@ public class SharingAndPartsTests : GameTest
     public void ASidewaysDragOnTheVerticalStageListTurnsTheStagePage()
     {
         Restart(("status1_1", 2));
-        Run(Play, "wait 4", "click UserStage", "wait 3", "drag Viewport 0 -300", "drag Viewport -300 0", "wait 1");
+        Run(CutStartPart, "wait 4", "click UserStage", "wait 3", "drag Viewport 0 -300", "drag Viewport -300 0", "wait 1");
         Assert.Equal(new Vector2(0, -300), Get<RectTransform>("Panel").anchoredPosition);
         Assert.Equal(new Vector2(-1650, 0), Get<RectTransform>("StageContent").anchoredPosition);
         Assert.Equal(-1, PlayerPrefs.GetInt("pageIndex"));
@@ -179,7 +177,7 @@ public class SharingAndPartsTests : GameTest
     public void PointerEnterScriptGrowsTheButtonByATenthWhileHovered()
     {
         Restart(("status1_1", 2));
-        Run(Play, "wait 4", "hover UserStage", "wait 1.5");
+        Run(CutStartPart, "wait 4", "hover UserStage", "wait 1.5");
         Assert.Equal(new Vector3(1.1f, 1.1f, 1), Obj("UserStage").transform.localScale);
         Run("unhover UserStage", "wait 0.3");
         Assert.Equal(Vector3.one, Obj("UserStage").transform.localScale);
@@ -188,7 +186,7 @@ public class SharingAndPartsTests : GameTest
     [Fact]
     public void PointerEnterScriptWithBackGrowsTheButtonThenBringsItBackAfterASecond()
     {
-        Run(Play, "wait 4", Cut, "wait 6", "hover Retry", "wait 0.5");
+        Run(CutStartPart, "wait 4", CutRod, "wait 6", "hover Retry", "wait 0.5");
         Assert.Equal(new Vector3(1.1f, 1.1f, 1), Obj("Retry").transform.localScale);
         Run("wait 1");
         Assert.Equal(Vector3.one, Obj("Retry").transform.localScale);
@@ -256,7 +254,7 @@ public class SharingAndPartsTests : GameTest
     [Fact]
     public void BallGizmosOutlineTheStageRect()
     {
-        Run(Play, "wait 4");
+        Run(CutStartPart, "wait 4");
         Ball ball = Get<Ball>("Ball_A");
         ball.SendMessage("OnDrawGizmos");
         Vector3 c = Camera.main.ViewportToWorldPoint(new Vector3(1, 1, 0));

@@ -114,9 +114,9 @@ namespace DG.Tweening
 
         internal static T Add<T>(T t) where T : Tween { tweens.Add(t); return t; }
 
-        internal static Tweener Make<V>(DOGetter<V> getter, DOSetter<V> setter, V end, float duration, Func<V, V, float, V> lerp, Object target = null)
+        internal static Tweener Make<V>(DOGetter<V> getter, DOSetter<V> setter, V end, float duration, Func<V, V, float, V> lerp)
         {
-            var t = new Tweener { duration = duration, target = target };
+            var t = new Tweener { duration = duration };
             V start = default;
             t.startup = () => start = getter();
             t.apply = f => setter(lerp(start, end, f));
@@ -127,16 +127,10 @@ namespace DG.Tweening
         { return Make(getter, setter, endValue, duration, (a, b, f) => a + (b - a) * f); }
 
         public static Tweener To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)
-        { return Make(getter, setter, endValue, duration, (a, b, f) => a + (b - a) * f); }
-
-        public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
-        { return Make(getter, setter, endValue, duration, (a, b, f) => a + (b - a) * f); }
+        { return Make(getter, setter, endValue, duration, Vector2.LerpUnclamped); }
 
         public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
-        {
-            return Make(getter, setter, endValue, duration, (a, b, f) =>
-                new Color(a.r + (b.r - a.r) * f, a.g + (b.g - a.g) * f, a.b + (b.b - a.b) * f, a.a + (b.a - a.a) * f));
-        }
+        { return Make(getter, setter, endValue, duration, Color.LerpUnclamped); }
 
         public static Sequence Sequence() { return Add(new Sequence { ease = Ease.Linear }); }
 
@@ -172,26 +166,23 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        static Tweener V3(Transform tr, DOGetter<Vector3> g, DOSetter<Vector3> s, Vector3 end, float d)
-        { return DOTween.Make(g, s, end, d, (a, b, f) => a + (b - a) * f, tr); }
-
-        static Tweener F(Transform tr, DOGetter<float> g, DOSetter<float> s, float end, float d)
-        { return DOTween.Make(g, s, end, d, (a, b, f) => a + (b - a) * f, tr); }
+        // A tween of the transform, killed once the transform is destroyed.
+        static Tweener On(Transform tr, Tweener t) { t.target = tr; return t; }
 
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
-        { return V3(target, () => target.position, v => target.position = v, endValue, duration); }
+        { return On(target, DOTween.Make(() => target.position, v => target.position = v, endValue, duration, Vector3.LerpUnclamped)); }
 
         public static Tweener DOMoveY(this Transform target, float endValue, float duration)
-        { return F(target, () => target.position.y, y => { var p = target.position; p.y = y; target.position = p; }, endValue, duration); }
+        { return On(target, DOTween.To(() => target.position.y, y => { var p = target.position; p.y = y; target.position = p; }, endValue, duration)); }
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
-        { return F(target, () => target.localPosition.x, x => { var p = target.localPosition; p.x = x; target.localPosition = p; }, endValue, duration); }
+        { return On(target, DOTween.To(() => target.localPosition.x, x => { var p = target.localPosition; p.x = x; target.localPosition = p; }, endValue, duration)); }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
-        { return F(target, () => target.localPosition.y, y => { var p = target.localPosition; p.y = y; target.localPosition = p; }, endValue, duration); }
+        { return On(target, DOTween.To(() => target.localPosition.y, y => { var p = target.localPosition; p.y = y; target.localPosition = p; }, endValue, duration)); }
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
-        { return V3(target, () => target.localScale, v => target.localScale = v, endValue, duration); }
+        { return On(target, DOTween.Make(() => target.localScale, v => target.localScale = v, endValue, duration, Vector3.LerpUnclamped)); }
 
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         { return Rot(target, () => target.eulerAngles, v => target.rotation = Quaternion.Euler(v), endValue, duration, mode); }
@@ -202,12 +193,12 @@ namespace DG.Tweening
         // Interpolates euler angles; Fast takes the shortest way per axis, FastBeyond360 the raw difference.
         static Tweener Rot(Transform tr, DOGetter<Vector3> g, DOSetter<Vector3> s, Vector3 end, float d, RotateMode mode)
         {
-            return DOTween.Make(g, s, end, d, (a, b, f) =>
+            return On(tr, DOTween.Make(g, s, end, d, (a, b, f) =>
             {
                 var c = b - a;
                 if (mode == RotateMode.Fast) c = new Vector3(Short(c.x), Short(c.y), Short(c.z));
                 return a + c * f;
-            }, tr);
+            }));
         }
 
         static float Short(float x)

@@ -42,8 +42,7 @@ namespace UnityEngine
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-        public static void Destroy(Object obj) { World.Destroy(obj, 0f); }
-        public static void Destroy(Object obj, float t) { World.Destroy(obj, t); }
+        public static void Destroy(Object obj) { World.Destroy(obj); }
         public static void DestroyImmediate(Object obj) { World.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
@@ -53,14 +52,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object { return (T)World.Instantiate(original, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)World.Instantiate(original, parent); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            Object clone = World.Instantiate(original, null);
-            Transform t = clone is GameObject g ? g.transform : ((Component)clone).transform;
-            t.position = position;
-            t.rotation = rotation;
-            return (T)clone;
-        }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static Object FindObjectOfType(Type type) { return World.FindAll(type).FirstOrDefault(); }
@@ -160,10 +151,8 @@ namespace UnityEngine
         public string tag { get { return go.tag; } }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessage(methodName, value, options); }
     }
 
@@ -422,7 +411,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -446,7 +434,7 @@ namespace UnityEngine
             if (hostTouches != null) { touchList = hostTouches; hostTouches = null; return; }
             if (!mouseHeld && !mouseWasHeld) { touchList = new Touch[0]; return; }
             TouchPhase phase = !mouseWasHeld ? TouchPhase.Began : !mouseHeld ? TouchPhase.Ended : mousePos != last ? TouchPhase.Moved : TouchPhase.Stationary;
-            touchList = new[] { new Touch { position = mousePos, deltaPosition = mousePos - last, phase = phase } };
+            touchList = new[] { new Touch { position = mousePos, phase = phase } };
         }
 
         public static Vector3 mousePosition { get { return mousePos; } }
@@ -494,12 +482,11 @@ namespace UnityEngine
     {
         public bool orthographic = true;
         public float orthographicSize = 5f;
-        public float fieldOfView = 60f;
+        public float fov = 60f;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
         public Rect rect = new Rect(0, 0, 1, 1);
 
-        public float fov { get { return fieldOfView; } }
         public float aspect { get { return Screen.width * rect.width / (Screen.height * rect.height); } }
 
         public static Camera main { get { return (Camera)World.FindAll(typeof(Camera)).FirstOrDefault(c => ((Camera)c).isActiveAndEnabled && ((Camera)c).tag == "MainCamera"); } }
@@ -604,7 +591,6 @@ namespace UnityEngine
         internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static List<Coroutine> coroutines = new List<Coroutine>();
         internal static List<Component> deferred = new List<Component>();
-        static List<KeyValuePair<Object, float>> delayed = new List<KeyValuePair<Object, float>>();
         static List<Object> pending = new List<Object>();
         internal static List<AsyncOperation> loads = new List<AsyncOperation>();
         internal static int prefabDepth, deferDepth, sceneToLoad = -1, activeScene = -1;
@@ -613,7 +599,7 @@ namespace UnityEngine
 
         internal static void Clear()
         {
-            objects.Clear(); behaviours.Clear(); coroutines.Clear(); deferred.Clear(); delayed.Clear(); pending.Clear(); loads.Clear();
+            objects.Clear(); behaviours.Clear(); coroutines.Clear(); deferred.Clear(); pending.Clear(); loads.Clear();
             sceneToLoad = activeScene = -1;
             fixedAccumulator = 0f;
         }
@@ -692,10 +678,9 @@ namespace UnityEngine
             foreach (Transform child in t.children.ToArray()) gather(child, list);
         }
 
-        internal static void Destroy(Object obj, float t)
+        internal static void Destroy(Object obj)
         {
             if (ReferenceEquals(obj, null) || obj.destroyed) return;
-            if (t > 0f) { delayed.Add(new KeyValuePair<Object, float>(obj, Time.time + t)); return; }
             if (obj is GameObject go) go.pendingDestroy = true;
             pending.Add(obj);
         }
@@ -891,8 +876,6 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in running()) Call(mb, "OnGUI", null, false);
             resume(true);
 
-            foreach (var pair in delayed.ToArray())
-                if (Time.time >= pair.Value) { delayed.Remove(pair); Destroy(pair.Key, 0f); }
             applyPending();
 
             foreach (AsyncOperation op in loads.ToArray())

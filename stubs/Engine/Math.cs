@@ -57,8 +57,6 @@ namespace UnityEngine
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
         public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-        public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
-        public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
@@ -214,25 +212,13 @@ namespace UnityEngine
         public override string ToString() => "(x:" + Mathf.F1(_x, 2) + ", y:" + Mathf.F1(_y, 2) + ", width:" + Mathf.F1(_w, 2) + ", height:" + Mathf.F1(_h, 2) + ")";
     }
 
-    public struct Bounds : IEquatable<Bounds>
+    public struct Bounds
     {
         Vector3 _c, _e;
         public Bounds(Vector3 center, Vector3 size) { _c = center; _e = size * 0.5f; }
         public Vector3 center { get => _c; set => _c = value; }
         public Vector3 size { get => _e * 2f; set => _e = value * 0.5f; }
         public Vector3 extents { get => _e; set => _e = value; }
-        public Vector3 min { get => _c - _e; set => SetMinMax(value, max); }
-        public Vector3 max { get => _c + _e; set => SetMinMax(min, value); }
-        public void SetMinMax(Vector3 mn, Vector3 mx) { _e = (mx - mn) * 0.5f; _c = mn + _e; }
-        public bool Contains(Vector3 p) { Vector3 a = min, b = max; return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z; }
-        public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
-        public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
-        public static bool operator ==(Bounds a, Bounds b) => a._c == b._c && a._e == b._e;
-        public static bool operator !=(Bounds a, Bounds b) => !(a == b);
-        public bool Equals(Bounds o) => _c.Equals(o._c) && _e.Equals(o._e);
-        public override bool Equals(object o) => o is Bounds b && Equals(b);
-        public override int GetHashCode() => HashCode.Combine(_c, _e);
-        public override string ToString() => "Center: " + _c + ", Extents: " + _e;
     }
 
     public static class Mathf

@@ -159,16 +159,11 @@ namespace UnityEngine
     public class Collision2D
     {
         public GameObject gameObject { get; internal set; }
-        public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
-        public Rigidbody2D rigidbody { get; internal set; }
-        public Vector2 relativeVelocity { get; internal set; }
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
         public float distance { get; internal set; }
         public static implicit operator bool(RaycastHit2D h) => h.collider != null;
     }
@@ -250,7 +245,7 @@ namespace UnityEngine
             {
                 float best = -1f;
                 foreach (var s in c.World()) { float t = SegT(s, origin, d); if (t >= 0f && (best < 0f || t < best)) best = t; }
-                if (best >= 0f) hits.Add(new RaycastHit2D { collider = c, point = origin + d * best, distance = best * distance });
+                if (best >= 0f) hits.Add(new RaycastHit2D { collider = c, distance = best * distance });
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();
@@ -389,7 +384,6 @@ namespace UnityEngine
 
             var touch = new HashSet<(Collider2D, Collider2D)>();
             var trig = new HashSet<(Collider2D, Collider2D)>();
-            var rel = new Dictionary<(Collider2D, Collider2D), Vector2>();
             for (int s = 0; s < n; s++)
             {
                 foreach (var b in bodies)
@@ -415,15 +409,14 @@ namespace UnityEngine
                         if (after > Skin && after > before + 1e-4f) { b.transform.Rotate(0f, 0f, -turn); js[0].Fix(b); b.angularVelocity = 0f; }
                     }
                 }
-                Contacts(cols, pins, touch, trig, rel);
+                Contacts(cols, pins, touch, trig);
             }
 
             foreach (var k in touch)
             {
                 if (Has(s_Touch, k)) continue;
-                Vector2 rv = rel[k];
-                Hit(k.Item1, k.Item2, rv);
-                Hit(k.Item2, k.Item1, -rv);
+                Hit(k.Item1, k.Item2);
+                Hit(k.Item2, k.Item1);
             }
             s_Touch = touch;
             foreach (var k in trig)
@@ -441,14 +434,14 @@ namespace UnityEngine
             if (to && to.gameObject) to.gameObject.SendMessage(method, arg, SendMessageOptions.DontRequireReceiver);
         }
 
-        static void Hit(Collider2D self, Collider2D other, Vector2 rv)
+        static void Hit(Collider2D self, Collider2D other)
         {
             if (!self || !other) return;
-            Send(self, "OnCollisionEnter2D", new Collision2D { gameObject = other.gameObject, collider = other, otherCollider = self, rigidbody = other.attachedRigidbody, relativeVelocity = rv });
+            Send(self, "OnCollisionEnter2D", new Collision2D { gameObject = other.gameObject });
         }
 
         static void Contacts(List<Collider2D> cols, Dictionary<Rigidbody2D, List<HingeJoint2D>> pins,
-            HashSet<(Collider2D, Collider2D)> touch, HashSet<(Collider2D, Collider2D)> trig, Dictionary<(Collider2D, Collider2D), Vector2> rel)
+            HashSet<(Collider2D, Collider2D)> touch, HashSet<(Collider2D, Collider2D)> trig)
         {
             int n = cols.Count;
             var sh = new List<Shape>[n];
@@ -473,7 +466,7 @@ namespace UnityEngine
                         float d = Depth(sh[i], sh[j], out Vector2 nrm);
                         if (isTrig) { if (d > 0f) trig.Add((a, b)); continue; }
                         if (d <= -Skin) continue;
-                        if (touch.Add((a, b))) rel[(a, b)] = Vel(rb) - Vel(ra);
+                        touch.Add((a, b));
                         bool mA = Movable(ra), mB = Movable(rb);
                         if (!mA && !mB) continue;
                         float ma = mA ? Mathf.Max(ra.mass, 1e-4f) : 0f, mb = mB ? Mathf.Max(rb.mass, 1e-4f) : 0f;

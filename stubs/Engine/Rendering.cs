@@ -10,46 +10,17 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public int sortingOrder;
         public string sortingLayerName = "Default";
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public override Bounds bounds
-        {
-            get
-            {
-                if (sprite == null) return new Bounds(transform.position, Vector3.zero);
-                Bounds l = sprite.bounds; Vector3 a = l.min, b = l.max;
-                Bounds w = new Bounds(transform.TransformPoint(a), Vector3.zero);
-                w.Encapsulate(transform.TransformPoint(new Vector3(a.x, b.y, a.z)));
-                w.Encapsulate(transform.TransformPoint(new Vector3(b.x, a.y, a.z)));
-                w.Encapsulate(transform.TransformPoint(new Vector3(b.x, b.y, a.z)));
-                w.Encapsulate(transform.TransformPoint(new Vector3(a.x, a.y, b.z)));
-                w.Encapsulate(transform.TransformPoint(b));
-                return w;
-            }
-        }
     }
 
     public class LineRenderer : Renderer
     {
-        Vector3[] positions = { Vector3.zero, Vector3.zero };
-        public bool useWorldSpace = true;
-        public void SetPosition(int i, Vector3 p) { if (i >= 0 && i < positions.Length) positions[i] = p; }
-        public override Bounds bounds
-        {
-            get
-            {
-                if (positions.Length == 0) return new Bounds(transform.position, Vector3.zero);
-                Func<Vector3, Vector3> f = p => useWorldSpace ? p : transform.TransformPoint(p);
-                Bounds b = new Bounds(f(positions[0]), Vector3.zero);
-                foreach (Vector3 p in positions) b.Encapsulate(f(p));
-                return b;
-            }
-        }
+        public void SetPosition(int index, Vector3 position) { }
     }
 
     public class Sprite : Object
@@ -66,7 +37,7 @@ namespace UnityEngine
         public Bounds bounds => new Bounds((_rect.size * 0.5f - pivot) / _ppu, new Vector3(_rect.width / _ppu, _rect.height / _ppu, 0.2f));
     }
 
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, BGRA32 = 14 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
     public class Texture : Object
     {
@@ -85,7 +56,7 @@ namespace UnityEngine
             px = new Color32[Math.Max(0, width * height)];
             if (noAlpha) Array.Fill(px, new Color32(0, 0, 0, 255));
         }
-        bool noAlpha => format == TextureFormat.RGB24 || format == TextureFormat.RGB565;
+        bool noAlpha => format == TextureFormat.RGB24;
         public void SetPixel(int x, int y, Color c)
         {
             if (x < 0 || y < 0 || x >= width || y >= height) return;

@@ -16,7 +16,7 @@ public static class AppLovin
 
     public static void SetUnityAdListener(string gameObjectName) { listener = gameObjectName; }
 
-    public static void PreloadInterstitial() { SdkRunner.Later("[AppLovin]", () => { interReady = true; Send("LOADEDINTER"); }); }
+    public static void PreloadInterstitial() { SdkRunner.Later(() => { interReady = true; Send("LOADEDINTER"); }); }
 
     public static bool HasPreloadedInterstitial() { return interReady; }
 
@@ -25,10 +25,10 @@ public static class AppLovin
         interReady = false;
         Engine.Record("applovin interstitial shown");
         Send("DISPLAYEDINTER");
-        SdkRunner.Later("[AppLovin]", () => Send("HIDDENINTER"));
+        SdkRunner.Later(() => Send("HIDDENINTER"));
     }
 
-    public static void LoadRewardedInterstitial() { SdkRunner.Later("[AppLovin]", () => { rewardedReady = true; Send("LOADEDREWARDED"); }); }
+    public static void LoadRewardedInterstitial() { SdkRunner.Later(() => { rewardedReady = true; Send("LOADEDREWARDED"); }); }
 
     public static bool IsIncentInterstitialReady() { return rewardedReady; }
 
@@ -36,7 +36,7 @@ public static class AppLovin
     {
         rewardedReady = false;
         Engine.Record("applovin rewarded shown");
-        SdkRunner.Later("[AppLovin]", () => { Send("REWARDAPPROVEDINFO"); Send("HIDDENREWARDED"); });
+        SdkRunner.Later(() => { Send("REWARDAPPROVEDINFO"); Send("HIDDENREWARDED"); });
     }
 
     public static void TrackEvent(string name, IDictionary<string, string> parameters)

@@ -1,23 +1,20 @@
 // Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): plain, not the real SDK; ads "play" locally, no networking.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
 internal class SdkRunner : MonoBehaviour
 {
-    static readonly Dictionary<string, SdkRunner> runners = new Dictionary<string, SdkRunner>();
+    static SdkRunner runner;
 
-    // Runs the action about 0.5 s of real time later on a hidden persistent object of that name.
-    internal static void Later(string name, Action action)
+    // Runs the action about 0.5 s of real time later, on a hidden object that outlives scene loads.
+    internal static void Later(Action action)
     {
-        SdkRunner runner;
-        runners.TryGetValue(name, out runner);
         if (!runner)
         {
-            var go = new GameObject(name);
+            var go = new GameObject("[SDK]");
             DontDestroyOnLoad(go);
-            runners[name] = runner = go.AddComponent<SdkRunner>();
+            runner = go.AddComponent<SdkRunner>();
         }
         runner.StartCoroutine(Wait(action));
     }
@@ -46,15 +43,9 @@ namespace GoogleMobileAds.Api
 
     public enum AdPosition { Top, Bottom }
 
-    public class AdFailedToLoadEventArgs : EventArgs
-    {
-        public string Message;
-    }
+    public class AdFailedToLoadEventArgs : EventArgs { }
 
-    public class Reward : EventArgs
-    {
-        public string Type = "coins";
-    }
+    public class Reward : EventArgs { }
 
     public class BannerView
     {
@@ -90,7 +81,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            SdkRunner.Later("[AdMob]", () =>
+            SdkRunner.Later(() =>
             {
                 loaded = true;
                 if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
@@ -102,7 +93,7 @@ namespace GoogleMobileAds.Api
             if (!loaded) return;
             loaded = false;
             Engine.Record("admob interstitial shown");
-            SdkRunner.Later("[AdMob]", () => { if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty); });
+            SdkRunner.Later(() => { if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty); });
         }
     }
 
@@ -121,9 +112,8 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            SdkRunner.Later("[AdMob]", () =>
+            SdkRunner.Later(() =>
             {
-                if (instance != this) return;
                 loaded = true;
                 if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
             });
@@ -135,9 +125,8 @@ namespace GoogleMobileAds.Api
             if (!loaded) return;
             loaded = false;
             Engine.Record("admob rewarded video shown");
-            SdkRunner.Later("[AdMob]", () =>
+            SdkRunner.Later(() =>
             {
-                if (instance != this) return;
                 if (OnAdRewarded != null) OnAdRewarded(this, new Reward());
                 if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
             });

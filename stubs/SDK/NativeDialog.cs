@@ -10,13 +10,12 @@ public class DialogManager
 
     static DialogManager() { Engine.OnReset += () => { instance = null; pending = null; }; }
 
-    string yes = "Yes", no = "No", close = "Close";
+    string yes = "Yes", no = "No";
 
     public void SetLabel(string decide, string cancel, string close)
     {
         yes = decide;
         no = cancel;
-        this.close = close;
     }
 
     public void ShowSelectDialog(string msg, Action<bool> callback)

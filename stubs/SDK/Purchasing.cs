@@ -30,7 +30,6 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id, storeSpecificId;
-        public ProductType type;
     }
 
     public class ProductMetadata
@@ -79,7 +78,7 @@ namespace UnityEngine.Purchasing
             if (!Store.Prices.TryGetValue(id, out price)) price = "$0.99";
             store.products.all.Add(new Product
             {
-                definition = new ProductDefinition { id = id, storeSpecificId = id, type = type },
+                definition = new ProductDefinition { id = id, storeSpecificId = id },
                 metadata = new ProductMetadata { localizedPriceString = price },
                 availableToPurchase = true
             });
@@ -92,7 +91,7 @@ namespace UnityEngine.Purchasing
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             builder.store.listener = listener;
-            SdkRunner.Later("[IAP]", () => listener.OnInitialized(builder.store, builder.store));
+            SdkRunner.Later(() => listener.OnInitialized(builder.store, builder.store));
         }
     }
 

@@ -36,9 +36,14 @@ public static class SpriteSlicer2D
                 continue;
             }
 
-            List<Vector2> poly = WorldShape(obj);
+            Collider2D shape = obj.GetComponent<PolygonCollider2D>();
+            if (!shape)
+            {
+                shape = obj.GetComponent<BoxCollider2D>();
+            }
+            List<Vector2> poly = WorldShape(shape);
             // The line must go right through: both ends outside, and crossing the outline twice.
-            if (poly == null || Inside(poly, s) || Inside(poly, e))
+            if (poly == null || shape.OverlapPoint(s) || shape.OverlapPoint(e))
             {
                 continue;
             }
@@ -99,12 +104,12 @@ public static class SpriteSlicer2D
     }
 
     // The collider's outline in world space, or null when it has no box or polygon collider.
-    static List<Vector2> WorldShape(GameObject obj)
+    static List<Vector2> WorldShape(Collider2D shape)
     {
         Vector2[] pts;
         Vector2 offset;
-        PolygonCollider2D pc = obj.GetComponent<PolygonCollider2D>();
-        BoxCollider2D box = obj.GetComponent<BoxCollider2D>();
+        PolygonCollider2D pc = shape as PolygonCollider2D;
+        BoxCollider2D box = shape as BoxCollider2D;
         if (pc)
         {
             pts = pc.points;
@@ -124,7 +129,7 @@ public static class SpriteSlicer2D
         List<Vector2> world = new List<Vector2>();
         foreach (Vector2 p in pts)
         {
-            world.Add(obj.transform.TransformPoint(p + offset));
+            world.Add(shape.transform.TransformPoint(p + offset));
         }
         return world.Count >= 3 ? world : null;
     }
@@ -149,20 +154,6 @@ public static class SpriteSlicer2D
         return t >= 0 && t <= 1 && u >= 0 && u <= 1;
     }
 
-    static bool Inside(List<Vector2> poly, Vector2 p)
-    {
-        bool inside = false;
-        for (int i = 0, j = poly.Count - 1; i < poly.Count; j = i++)
-        {
-            Vector2 a = poly[i], b = poly[j];
-            if ((a.y > p.y) != (b.y > p.y) && p.x < a.x + (p.y - a.y) * (b.x - a.x) / (b.y - a.y))
-            {
-                inside = !inside;
-            }
-        }
-        return inside;
-    }
-
     // A copy of the original (same parent, transform, layer, components) whose only collider is its part of the outline.
     static GameObject MakeHalf(GameObject obj, Rigidbody2D body, List<Vector2> worldPoints, string suffix)
     {
@@ -173,14 +164,6 @@ public static class SpriteSlicer2D
         half.transform.rotation = tra.rotation;
         half.transform.localScale = tra.localScale;
 
-        // A half keeps only the hinges whose anchor lies on its own part.
-        foreach (HingeJoint2D joint in half.GetComponents<HingeJoint2D>())
-        {
-            if (!Inside(worldPoints, tra.TransformPoint(joint.anchor)))
-            {
-                Object.DestroyImmediate(joint);
-            }
-        }
         foreach (Collider2D col in half.GetComponents<Collider2D>())
         {
             Object.DestroyImmediate(col);
@@ -191,7 +174,17 @@ public static class SpriteSlicer2D
         {
             local[i] = tra.InverseTransformPoint(worldPoints[i]);
         }
-        half.AddComponent<PolygonCollider2D>().points = local;
+        PolygonCollider2D part = half.AddComponent<PolygonCollider2D>();
+        part.points = local;
+
+        // A half keeps only the hinges whose anchor lies on its own part.
+        foreach (HingeJoint2D joint in half.GetComponents<HingeJoint2D>())
+        {
+            if (!part.OverlapPoint(tra.TransformPoint(joint.anchor)))
+            {
+                Object.DestroyImmediate(joint);
+            }
+        }
 
         // A part without a body falls as a dynamic one; a part with a body keeps its kind and motion.
         Rigidbody2D rb = half.GetComponent<Rigidbody2D>() ?? half.AddComponent<Rigidbody2D>();
