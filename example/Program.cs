@@ -30,6 +30,8 @@ namespace Host
                     if (Engine.QuitRequested) break;
                 }
             }
+            // The end of input is the player closing the app.
+            if (!Engine.QuitRequested) Application.Quit();
             return 0;
         }
     }

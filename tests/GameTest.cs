@@ -23,7 +23,7 @@ public abstract class GameTest : IDisposable
         Game.Boot(Data);
     }
 
-    // Saves these prefs, then starts the game again from the Title scene, as a player with that save would.
+    // Sets these prefs, closes the game as the player does (quitting writes the prefs), then starts it again from the Title scene.
     protected void Restart(params (string key, object value)[] prefs)
     {
         foreach (var (key, value) in prefs)
@@ -31,7 +31,7 @@ public abstract class GameTest : IDisposable
             if (value is int i) PlayerPrefs.SetInt(key, i);
             else PlayerPrefs.SetString(key, (string)value);
         }
-        PlayerPrefs.Save();
+        Application.Quit();
         Log.Clear();
         Game.Boot(Data);
     }

@@ -382,7 +382,8 @@ namespace UnityEngine
         }
 
         public static void OpenURL(string url) { Engine.Record("open url " + url); }
-        public static void Quit() { Engine.QuitRequested = true; Engine.Record("quit"); }
+        // As Unity does on quit, the PlayerPrefs are written to disk.
+        public static void Quit() { Engine.QuitRequested = true; PlayerPrefs.Save(); Engine.Record("quit"); }
         public static AsyncOperation LoadLevelAsync(string levelName) { return SceneManager.LoadSceneAsync(levelName); }
     }
 
