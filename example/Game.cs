@@ -216,17 +216,19 @@ namespace Host
             return true;
         }
 
-        // "NAME: active|inactive at (x, y) [turned z] [scale (x, y)] [text="..."]" for an object.
+        // "NAME: active|inactive at (x, y) [turned z] [scale (x, y)] [text="..."] [sprite=NAME] [colour (r, g, b, a)]" for an object (the sprite unless blank, the colour unless white).
         public static string Show(string name)
         {
             GameObject go = Find(name);
             if (!go) return name + ": not found";
             Vector3 p = go.transform.position;
             Text t = go.GetComponent<Text>();
+            Image img = go.GetComponent<Image>();
             return name + ": " + (go.activeInHierarchy ? "active" : "inactive") + string.Format(CultureInfo.InvariantCulture, " at ({0:0.##}, {1:0.##})", p.x, p.y)
                 + (go.transform.eulerAngles.z != 0 ? string.Format(CultureInfo.InvariantCulture, " turned {0:0.#}", go.transform.eulerAngles.z) : "")
                 + (go.transform.localScale != Vector3.one ? string.Format(CultureInfo.InvariantCulture, " scale ({0:0.##}, {1:0.##})", go.transform.localScale.x, go.transform.localScale.y) : "")
-                + (t ? " text=\"" + t.text + "\"" : "");
+                + (t ? " text=\"" + t.text + "\"" : "") + (img && img.sprite && img.sprite != B.Blank ? " sprite=" + img.sprite.name : "")
+                + (img && img.color != Color.white ? string.Format(CultureInfo.InvariantCulture, " colour ({0:0.##}, {1:0.##}, {2:0.##}, {3:0.##})", img.color.r, img.color.g, img.color.b, img.color.a) : "");
         }
     }
 }

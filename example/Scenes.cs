@@ -197,7 +197,6 @@ namespace Host
             hsm.ButtonSprites = new[] { NamedSprite("normal"), NamedSprite("selected"), NamedSprite("first") };
             hsm.Set("levels", levels.gameObject).Set("canvasRect", c).Set("PSR", psr).Set("LevelButtonsParent", rows.gameObject);
             Wire(hsm, c);
-            Many(Go("PageMarks", c, typeof(PageMarkManager)).transform, "Mark", 19, typeof(Image));
 
             PlayerSetting ps = Go("PlayerSetting").AddComponent<PlayerSetting>();
             Button bgm = Btn(c, "BGM", ps.BGMButton), se = Btn(c, "SE", ps.SEButton);

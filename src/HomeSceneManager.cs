@@ -200,10 +200,6 @@ public class HomeSceneManager : MonoBehaviour
         float x = -550 + pageIndex * PSR.pageWidth;
         // This jumps without a tween and does not save pageIndex; callers store it.
         PSR.content.anchoredPosition = new Vector2(x, PSR.content.anchoredPosition.y);
-        if (PageMarkManager.Instance)
-        {
-            PageMarkManager.Instance.ChangeMark(pageIndex);
-        }
     }
 
 }

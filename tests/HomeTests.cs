@@ -7,7 +7,7 @@ using Xunit;
 
 public class HomeTests : GameTest
 {
-    static readonly Color Gold = new Color32(0xFD, 0xCD, 0x43, 0xFF), Dim = new Color(1, 1, 1, 0.5f), Faint = new Color(1, 1, 1, 0.3f);
+    static readonly Color Gold = new Color32(0xFD, 0xCD, 0x43, 0xFF), Dim = new Color(1, 1, 1, 0.5f);
 
     // Restarts as a player who cleared 1_1 in this version, with these prefs, and cuts through Title to Home.
     void Home(params (string, object)[] prefs)
@@ -27,15 +27,12 @@ public class HomeTests : GameTest
     static int Page { get { return Mathf.RoundToInt((Get<RectTransform>("TitleSetting").anchoredPosition.x + 550) / 1100); } }
     static string Cleared { get { return string.Join(" ", Engine.Prefs.Where(p => p.Key.StartsWith("status") && 2.Equals(p.Value)).Select(p => p.Key.Substring(6)).OrderBy(k => k)); } }
 
-    // The saved page, the content there, its button and its page mark lit.
-    static void OnPage(int page, bool mark = true)
+    // The saved page, the content there and its level button lit.
+    static void OnPage(int page)
     {
         Assert.Equal(page, PlayerPrefs.GetInt("pageIndex", -1));
         Assert.Equal(page, Page);
         Assert.Equal("selected", Get<Image>((1 - page).ToString()).sprite.name);
-        if (!mark) return;
-        Assert.Equal(Color.white, Tint("Mark" + (1 - page)));
-        Assert.Equal(Faint, Tint("Mark" + (page == 0 ? 2 : 1)));
     }
 
     [Fact]
@@ -61,7 +58,7 @@ public class HomeTests : GameTest
         Run("drag PSR 300 0", "wait 1");
         OnPage(-3);
         Run("click 19", "wait 1");
-        OnPage(-18, false);
+        OnPage(-18);
         Run("click 1_2", "wait 2");
         Assert.Equal("1_2", Game.Scene);
         Run("click HomeButton", "wait 3");

@@ -69,7 +69,10 @@ public class OnlineStageTests : GameTest
     public void ListsShowNewRankingAndFavouritesWithMarksColoursAndFirstPage()
     {
         Open(Others());
-        Run("drag StagePSR -1200 0", "wait 0.5", "click Cat_New");
+        Run("drag StagePSR -1200 0", "wait 0.5");
+        Assert.Equal(new Color(1, 1, 1, 0.3f), Get<Image>("Mark1").color);
+        Assert.Equal(Color.white, Get<Image>("Mark2").color);
+        Run("click Cat_New");
         Assert.Equal("A,F,B,mine,C,D", Cards());
         Assert.Equal(-550, Get<RectTransform>("StageContent").anchoredPosition.x);
         Assert.Equal(Color.white, Get<Image>("Mark1").color);
