@@ -68,6 +68,7 @@ namespace Host
                 Button hint = Btn(t, "Hint", bs.Hint);
                 Txt(hint.transform, "HintCount", "3");
                 Go("Infinity", hint.transform).Off();
+                Scenes.Hints(hint);
                 Transform hints = Tr("Hints", t);
                 foreach (string level in levels) Go(level, hints).Off();
                 return bs.gameObject;

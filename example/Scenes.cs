@@ -102,13 +102,14 @@ namespace Host
             Btn(c, "HomeButton", Go("ButtonScript").AddComponent<ButtonScript>().Home);
             Txt(c, "StageIndex").gameObject.AddComponent<StageIndex>();
             Btn(c, "Share", Social()._share);
-            Hints(c);
         }
 
-        // HintManager with its hint menu, and the store menu with the Purchaser.
-        static void Hints(Transform c)
+        // HintManager with its hint menu, and the store menu with the Purchaser: in the Buttons prefab, under its Hint button,
+        // the one that HintManager turns off while the hint menu shows.
+        public static void Hints(Button hint)
         {
-            HintManager h = Go("HintManager", c).AddComponent<HintManager>();
+            Transform c = hint.transform;
+            HintManager h = Go("HintManager", c).AddComponent<HintManager>().Set("hintButton", hint);
             Transform menu = Tr("hintMenu", c);
             Btn(menu, "WatchAd", h.ShowAdReward);
             Btn(menu, "CloseHint", h.CloseMenu);

@@ -45,8 +45,11 @@ public class AdsAndStoreTests : GameTest
         Run("click HomeButton", "wait 3", "click 1_2", "wait 3", "click Hint", "wait 1");
         Assert.True(Active("hintMenuBackground"));
         Assert.False(Active("Hints/1_2"));
+        Run("click Hint");
+        Assert.True(Logged("(Hint is not active and enabled)"));
         Run("click CloseHint", "wait 1");
         Assert.False(Active("hintMenuBackground"));
+        Assert.True(Get<Button>("Hint").isActiveAndEnabled);
     }
 
     [Fact]
