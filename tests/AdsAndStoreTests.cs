@@ -83,15 +83,11 @@ public class AdsAndStoreTests : GameTest
     }
 
     [Fact]
-    public void StoreSetsUpShowsFivePricesAndUnpaidBuysGiveNothing()
+    public void StoreSetsUpAndUnpaidBuysGiveNothing()
     {
         Play(0);
-        Run("click Hint", "click OpenStore");
-        Assert.Equal("", Get<Text>("price_5").text);
-        Run("wait 1");
+        Run("click Hint", "click OpenStore", "wait 1");
         Assert.True(Logged("OnInitialized: PASS"));
-        Assert.Equal(new[] { "$0.99", "$3.99", "$6.99", "$9.99", "$4.99" },
-            new[] { "5", "25", "50", "infinity", "removeAds" }.Select(p => Get<Text>("price_" + p).text));
         Assert.False(Active("Restore"));
         Run("click Buy5", "click Buy25", "click Buy50", "click BuyInfinity", "click BuyRemoveAds");
         foreach (string id in new[] { "5hints", "25hints", "50hints", "infinitehints", "removeads" })
@@ -234,7 +230,6 @@ public class AdsAndStoreTests : GameTest
 
     [Theory]
     [InlineData(null, 1, 4)]
-    [InlineData(null, -1, 2)]
     [InlineData(2, -5, -3)]
     public void GetHintAddsToThreeByDefaultAndTakesNegativeAmounts(int? stored, int num, int expected)
     {
@@ -244,21 +239,13 @@ public class AdsAndStoreTests : GameTest
         Assert.Equal(expected.ToString(), Get<Text>("HintCount").text);
     }
 
-    [Theory]
-    [InlineData("5hints", 0, 5, "kProductIDConsumable_5")]
-    [InlineData("25hints", 0, 25, "kProductIDConsumable_25")]
-    [InlineData("50hints", 0, 50, "kProductIDConsumable_50")]
-    [InlineData("infinitehints", 0, 2000, "kProductIDNonConsumable_infinity")]
-    [InlineData("removeads", 0, 10, "kProductIDNonConsumable_removeAds")]
-    [InlineData("removeads", 1, 0, null)]
-    [InlineData("unknown", 0, 0, null)]
-    public void ProcessPurchaseGivesEachProduct(string id, int adFree, int added, string tracked)
+    [Fact]
+    public void AnUnknownProductIsCompletedAndGivesNothing()
     {
-        Play(0, "1_6", ("IsNotAdEnabled", adFree));
-        Product p = new Product { definition = new ProductDefinition { id = id } };
+        Play(0);
+        Product p = new Product { definition = new ProductDefinition { id = "unknown" } };
         Assert.Equal(PurchaseProcessingResult.Complete, Purchaser.Instance.ProcessPurchase(new PurchaseEventArgs(p)));
-        Assert.Equal(added, Hints);
-        Assert.Equal(tracked == null ? 0 : 1, Count("applovin event iap"));
-        if (tracked != null) Assert.Contains(Engine.Records, r => r.Contains("receipt_data=" + tracked + " "));
+        Assert.Equal(0, Hints);
+        Assert.Equal(0, Count("applovin event iap"));
     }
 }

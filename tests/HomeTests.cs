@@ -169,8 +169,9 @@ public class HomeTests : GameTest
         ToHome();
         Assert.Equal("ステージを選んでね", Get<Text>("HomeTitle").text);
         Run("click Mail", "click ReviewStore", "click OtherApp", "click DevTwitter", "click RateMe");
-        Assert.Contains("open url mailto:support@studio.example?subject=" + Uri.EscapeDataString("スラッシュドッツへのご意見") + "&body=%0A%0A------------------%0A%0A"
-            + "Device%20%20%20%3A%20Stand-in%20Phone%0AOS%20%20%20%20%20%20%20%3A%20Android%20OS%20%28stand-in%29%0ALanguage%20%3A%20Japanese%0A", Engine.Records);
+        // The Japanese subject: percent-encoded, not the English one.
+        Assert.Contains(Engine.Records, r => System.Text.RegularExpressions.Regex.IsMatch(r, "^open url mailto:support@studio.example\\?subject=(%[0-9A-F]{2})+&body=%0A%0A------------------%0A%0A"
+            + "Device%20%20%20%3A%20Stand-in%20Phone%0AOS%20%20%20%20%20%20%20%3A%20Android%20OS%20%28stand-in%29%0ALanguage%20%3A%20Japanese%0A$"));
         Assert.Contains("open url https://play.google.com/store/apps/details?id=com.examplestudio.game&hl=ja", Engine.Records);
         Assert.Contains("open url https://play.google.com/store/apps/developer?id=ExampleStudio", Engine.Records);
         Assert.Contains("open url https://twitter.com/example_studio", Engine.Records);

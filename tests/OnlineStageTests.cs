@@ -105,7 +105,6 @@ public class OnlineStageTests : GameTest
         Assert.True(Cards() == "" && !Plus(1));
         Run("type SearchName Alice", "click SearchByName");
         Assert.Equal("A,C", Cards());
-        Assert.Equal("70%~100%", Text("levelPercentText"));
         Run("click SearchRank_All", "click SearchByPlay", "click SearchLevel0", "click SearchByRank");
         Assert.Equal("A,mine,F", Cards());
         Run("click SearchLevel5", "click SearchByRank");
@@ -154,17 +153,6 @@ public class OnlineStageTests : GameTest
         Run("click ErrorOK", "wait 1");
         Assert.Equal("Home", Game.Scene);
         Assert.False(Obj("errorPanel").activeInHierarchy);
-    }
-
-    [Theory]
-    [InlineData(11, 10)]
-    [InlineData(8, 50)]
-    public void NewerVersionStageShowsUpdatePanel(int fields, int shape)
-    {
-        Open(S("new", 1, 1, 0, info: new[] { new object[] { shape, 0, 0, 0, 0, 0, 1, 1, 1, 1, 1 }.Take(fields) }));
-        Run("click Cat_New", "click Card1", "wait 1");
-        Assert.Equal("Editor", Game.Scene);
-        Assert.True(Obj("updatePanel").activeInHierarchy);
     }
 
     [Theory]

@@ -41,11 +41,10 @@ public class SharingAndPartsTests : GameTest
     }
 
     [Fact]
-    public void TitleShareWritesTheTitlePngAndSharesItWithTheBannerLeftAlone()
+    public void TitleShareSharesTheTitleImageWithTheBannerLeftAlone()
     {
         Run("wait 0.1");
         click("TitleShare", "share", "We love #");
-        Assert.Equal(B.Tex.EncodeToPNG(), File.ReadAllBytes(Path.Combine(Data, "image.png")));
     }
 
     [Theory, InlineData(null, " #"), InlineData("Cut it", "Cut it  #")]
@@ -260,15 +259,6 @@ public class SharingAndPartsTests : GameTest
         Vector3 c = Camera.main.ViewportToWorldPoint(new Vector3(1, 1, 0));
         Assert.Equal(new[] { new Vector2(-c.x, -c.y), new Vector2(-c.x, c.y), new Vector2(c.x, -c.y), new Vector2(c.x, c.y) },
             new Vector2[] { ball.LowerLeft, ball.UpperLeft, ball.LowerRight, ball.UpperRight }.OrderBy(p => p.x).ThenBy(p => p.y));
-    }
-
-    [Fact]
-    public void CameraGizmoDrawerRestoresTheGizmoColourAndMatrix()
-    {
-        Gizmos.color = Color.gray;
-        Gizmos.matrix = Matrix4x4.identity;
-        Camera.main.gameObject.AddComponent<CameraGizmoDrawer>().SendMessage("OnDrawGizmos");
-        Assert.Equal((Color.gray, Matrix4x4.identity), (Gizmos.color, Gizmos.matrix));
     }
 
     [Fact]

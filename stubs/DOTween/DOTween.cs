@@ -56,7 +56,7 @@ namespace DG.Tweening
             dead = true;
             if (onComplete == null) return;
             try { onComplete(); }
-            catch (Exception e) { Debug.LogWarning("An error inside a tween callback was taken care of: " + e); }
+            catch (Exception e) { Debug.LogWarning("A tween callback threw: " + e); }
         }
 
         static float Eval(Ease e, float t)

@@ -186,7 +186,7 @@ namespace UnityEngine
         {
             if (!go.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                Debug.LogError("StartCoroutine: '" + name + "' is inactive, so the coroutine does not start");
                 return null;
             }
             Coroutine c = new Coroutine(this, routine);
@@ -917,14 +917,14 @@ namespace UnityEngine.SceneManagement
         static int indexOf(string sceneName)
         {
             int i = scenes.FindIndex(s => s.Key == sceneName);
-            if (i < 0) Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
+            if (i < 0) Debug.LogError("LoadScene: no scene named '" + sceneName + "' in the build list");
             return i;
         }
 
         public static void LoadScene(string sceneName) { LoadScene(indexOf(sceneName)); }
         public static void LoadScene(int sceneBuildIndex)
         {
-            if (sceneBuildIndex < 0 || sceneBuildIndex >= scenes.Count) { Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded"); return; }
+            if (sceneBuildIndex < 0 || sceneBuildIndex >= scenes.Count) { Debug.LogError("LoadScene: no scene " + sceneBuildIndex + " in the build list"); return; }
             World.sceneToLoad = sceneBuildIndex;
         }
 

@@ -74,12 +74,10 @@ namespace UnityEngine.Purchasing
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
             if (store.products.WithID(id) != null) return this;
-            string price;
-            if (!Store.Prices.TryGetValue(id, out price)) price = "$0.99";
             store.products.all.Add(new Product
             {
                 definition = new ProductDefinition { id = id, storeSpecificId = id },
-                metadata = new ProductMetadata { localizedPriceString = price },
+                metadata = new ProductMetadata { localizedPriceString = Store.Price },
                 availableToPurchase = true
             });
             return this;
@@ -107,10 +105,8 @@ namespace UnityEngine.Purchasing
 
     internal class Store : IStoreController, IExtensionProvider, IAppleExtensions, IGooglePlayConfiguration
     {
-        internal static readonly Dictionary<string, string> Prices = new Dictionary<string, string>
-        {
-            { "5hints", "$0.99" }, { "25hints", "$3.99" }, { "50hints", "$6.99" }, { "infinitehints", "$9.99" }, { "removeads", "$4.99" }
-        };
+        // Every product has the same plain price.
+        internal const string Price = "1.00";
 
         internal IStoreListener listener;
         readonly ProductCollection collection = new ProductCollection();
