@@ -135,6 +135,20 @@ public class EditorTests : GameTest
     }
 
     [Fact]
+    public void InTestPlayABalloonRisesAndAnAxisLoadedWithASpeedTurns()
+    {
+        ToEditor();
+        Sem.SetObjs(new ArrayList { R(40, 10, 0, 0, 0, 0, 1, 1), R(1, -10, 0, 0, 1, 90, 1, 1) });
+        GameObject balloon = Obj("Balloon(Clone)"), axis = Obj("Axis_Turn(Clone)");
+        Run("wait 1");
+        Near(10, 0, balloon);
+        Assert.Equal(0, axis.transform.eulerAngles.z, 1);
+        Run("click Start", "wait 1");
+        Assert.True(balloon.transform.position.y > 1, balloon.transform.position.ToString());
+        Assert.InRange(axis.transform.eulerAngles.z, 45, 135);
+    }
+
+    [Fact]
     public void ClearingInTheEditorReturnsToTheStagePublishesItAndCountsClearsOfPublishedOnes()
     {
         ToEditor();
