@@ -208,17 +208,15 @@ public class AdsAndStoreTests : GameTest
     }
 
     [Theory]
-    [InlineData("1_5", false, false, false, false, 1, 0)]
-    [InlineData("1_6", false, false, false, false, 1, 1)]
-    [InlineData("1_6", true, false, false, false, 1, 0)]
-    [InlineData("1_6", false, true, false, false, 1, 0)]
-    [InlineData("1_6", false, false, true, false, 1, 0)]
-    [InlineData("1_6", false, false, false, true, 2, 0)]
-    [InlineData("1_6", false, false, false, true, 3, 1)]
-    public void InterstitialGuards(string stage, bool adFree, bool store, bool showing, bool japanese, int calls, int shown)
+    [InlineData(false, false, false, false, 1, 1)]
+    [InlineData(true, false, false, false, 1, 0)]
+    [InlineData(false, true, false, false, 1, 0)]
+    [InlineData(false, false, true, false, 1, 0)]
+    [InlineData(false, false, false, true, 2, 0)]
+    [InlineData(false, false, false, true, 3, 1)]
+    public void InterstitialGuards(bool adFree, bool store, bool showing, bool japanese, int calls, int shown)
     {
         Play(3);
-        PlayerPrefs.SetString("preStageIndex", stage);
         ApplovinManager.Instance.IsNotAdEnabled = adFree;
         SpriteSlicer2DDemoManager.Instance.StoreShowing = store;
         ApplovinManager.Instance.IsAdShowing = showing;

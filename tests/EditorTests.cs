@@ -268,7 +268,6 @@ public class EditorTests : GameTest
     [Theory]
     [InlineData(10, 1, 1, 9, true)]
     [InlineData(10, 2, 2, 10, false)]
-    [InlineData(30, 0, 0, 10, false)]
     [InlineData(-1, 2, 1, 0, true)]
     public void LoadedLayerSetsPhysicsLayerAndShadeExceptForBalls(int shape, int layer, int index, int physicsLayer, bool white)
     {

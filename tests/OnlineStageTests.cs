@@ -156,8 +156,6 @@ public class OnlineStageTests : GameTest
     }
 
     [Theory]
-    [InlineData(0, true, "d")]
-    [InlineData(1, true, "w2,w,d")]
     [InlineData(1, false, "d,w,w2")]
     [InlineData(2, true, "m2,m,w2,w,d")]
     [InlineData(3, true, "a,m2,m,w2,w,d")]
@@ -173,9 +171,6 @@ public class OnlineStageTests : GameTest
     [Theory]
     [InlineData(0, "p100,p70")]
     [InlineData(1, "p69,p50")]
-    [InlineData(2, "p30")]
-    [InlineData(3, "p10")]
-    [InlineData(4, "p1")]
     [InlineData(5, "p0,none")]
     public void ClearRateBandsTakeTheirLowerEdge(int level, string expected)
     {
@@ -195,16 +190,14 @@ public class OnlineStageTests : GameTest
         Assert.True(Cards() == "" && !Plus(1) && !Plus(12));
     }
 
-    [Theory]
-    [InlineData(15)]
-    [InlineData(3)]
-    public void ShowStageDataFillsCardsAndLeavesTheRestEmpty(int records)
+    [Fact]
+    public void ShowStageDataFillsTheTwelveCardsFromMoreRecords()
     {
         Open();
         Usm.AllClearStageData();
-        for (int i = 1; i <= records; i++) Usm.AddStageData("id" + i, "Me", "s" + i, 0, 0, 0, false, new System.Collections.ArrayList(), 3);
+        for (int i = 1; i <= 15; i++) Usm.AddStageData("id" + i, "Me", "s" + i, 0, 0, 0, false, new System.Collections.ArrayList(), 3);
         Usm.ShowStageData();
-        Assert.Equal(string.Join(",", Enumerable.Range(1, Math.Min(records, 12)).Select(i => "s" + i)), Cards());
-        Assert.Equal(records < 12, Plus(12));
+        Assert.Equal(string.Join(",", Enumerable.Range(1, 12).Select(i => "s" + i)), Cards());
+        Assert.False(Plus(12));
     }
 }

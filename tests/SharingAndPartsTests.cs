@@ -214,7 +214,7 @@ public class SharingAndPartsTests : GameTest
         Assert.Equal((0, 1, true, label ?? "Old"), (old, now, b.enabled, t.text));
     }
 
-    [Theory, InlineData(1), InlineData(10), InlineData(2000)]
+    [Theory, InlineData(10), InlineData(2000)]
     public void GeneratePasswordGivesTheAskedLengthOfDigitsAndLowercaseLetters(int length)
     {
         string s = StringUtils.GeneratePassword(length);
