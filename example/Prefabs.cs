@@ -68,7 +68,7 @@ namespace Host
                 Button hint = Btn(t, "Hint", bs.Hint);
                 Txt(hint.transform, "HintCount", "3");
                 Go("Infinity", hint.transform).Off();
-                Scenes.Hints(hint);
+                Hints(hint);
                 Transform hints = Tr("Hints", t);
                 foreach (string level in levels) Go(level, hints).Off();
                 return bs.gameObject;
@@ -115,6 +115,30 @@ namespace Host
             });
             ShapeSprites[shape + 2] = NamedSprite(name);
             return p;
+        }
+
+        // HintManager with its hint menu, and the store menu with the Purchaser: under the Hint button, the one that
+        // HintManager turns off while the hint menu shows.
+        static void Hints(Button hint)
+        {
+            Transform c = hint.transform;
+            HintManager h = Go("HintManager", c).AddComponent<HintManager>().Set("hintButton", hint);
+            Transform menu = Tr("hintMenu", c);
+            Btn(menu, "WatchAd", h.ShowAdReward);
+            Btn(menu, "CloseHint", h.CloseMenu);
+            Btn(menu, "OpenStore", h.ShowMenu_Store);
+            Transform store = Tr("storeMenu", c);
+            Purchaser p = Go("Purchaser", store).AddComponent<Purchaser>();
+            Btn(store, "Buy5", p.BuyHints_5);
+            Btn(store, "Buy25", p.BuyHints_25);
+            Btn(store, "Buy50", p.BuyHints_50);
+            Btn(store, "BuyInfinity", p.BuyHints_Infinity);
+            Btn(store, "BuyRemoveAds", p.BuyRemoveAds);
+            Btn(store, "CloseStore", h.CloseMenu_Store);
+            Wire(p.Set("restoreButton", Btn(store, "Restore", p.RestorePurchases).gameObject.Off()), store);
+            h.Set("hintMenu", menu.gameObject).Set("storeMenu", store.gameObject);
+            Wire(h, c, "hintMenuBackground", "storeMenuBackground", "errorObj", "restoredObj", "alertWatchAd", "alertRemoveAds", "loadingPanel");
+            foreach (string panel in new[] { "errorObj", "restoredObj", "alertWatchAd", "alertRemoveAds" }) Close(((GameObject)h.Get(panel)).transform);
         }
     }
 }

@@ -70,16 +70,15 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class InterstitialAd
+    // What both full-screen ads share: loaded a moment after asked, shown once a load, closed a moment after shown.
+    public abstract class FullScreenAd
     {
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdClosed;
         bool loaded;
 
-        public InterstitialAd(string adUnitId) { }
-
-        public void LoadAd(AdRequest request)
+        protected void load()
         {
             SdkRunner.Later(() =>
             {
@@ -88,48 +87,39 @@ namespace GoogleMobileAds.Api
             });
         }
 
-        public void Show()
+        // Records what was shown; `watched` runs just before the ad closes.
+        protected void show(string what, Action watched = null)
         {
             if (!loaded) return;
             loaded = false;
-            Engine.Record("admob interstitial shown");
-            SdkRunner.Later(() => { if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty); });
+            Engine.Record("admob " + what + " shown");
+            SdkRunner.Later(() =>
+            {
+                watched?.Invoke();
+                if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+            });
         }
     }
 
-    public class RewardBasedVideoAd
+    public class InterstitialAd : FullScreenAd
+    {
+        public InterstitialAd(string adUnitId) { }
+        public void LoadAd(AdRequest request) { load(); }
+        public void Show() { show("interstitial"); }
+    }
+
+    public class RewardBasedVideoAd : FullScreenAd
     {
         static RewardBasedVideoAd instance;
         public static RewardBasedVideoAd Instance { get { return instance ?? (instance = new RewardBasedVideoAd()); } }
 
         static RewardBasedVideoAd() { Engine.OnReset += () => instance = null; }
 
-        public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<Reward> OnAdRewarded;
-        public event EventHandler<EventArgs> OnAdClosed;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        bool loaded;
 
-        public void LoadAd(AdRequest request, string adUnitId)
-        {
-            SdkRunner.Later(() =>
-            {
-                loaded = true;
-                if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
-            });
-        }
+        public void LoadAd(AdRequest request, string adUnitId) { load(); }
 
         // Plays as a fully watched video: rewarded, then closed.
-        public void Show()
-        {
-            if (!loaded) return;
-            loaded = false;
-            Engine.Record("admob rewarded video shown");
-            SdkRunner.Later(() =>
-            {
-                if (OnAdRewarded != null) OnAdRewarded(this, new Reward());
-                if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
-            });
-        }
+        public void Show() { show("rewarded video", () => { if (OnAdRewarded != null) OnAdRewarded(this, new Reward()); }); }
     }
 }

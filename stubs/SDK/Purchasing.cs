@@ -76,8 +76,9 @@ namespace UnityEngine.Purchasing
             if (store.products.WithID(id) != null) return this;
             store.products.all.Add(new Product
             {
+                // Every product has the same plain price.
                 definition = new ProductDefinition { id = id, storeSpecificId = id },
-                metadata = new ProductMetadata { localizedPriceString = Store.Price },
+                metadata = new ProductMetadata { localizedPriceString = "1.00" },
                 availableToPurchase = true
             });
             return this;
@@ -105,9 +106,6 @@ namespace UnityEngine.Purchasing
 
     internal class Store : IStoreController, IExtensionProvider, IAppleExtensions, IGooglePlayConfiguration
     {
-        // Every product has the same plain price.
-        internal const string Price = "1.00";
-
         internal IStoreListener listener;
         readonly ProductCollection collection = new ProductCollection();
 
