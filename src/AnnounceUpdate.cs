@@ -24,11 +24,12 @@ public class AnnounceUpdate : MonoBehaviour
         {
             return;
         }
-        // isAnnounced is set only in CloseAnnouncePanel. Until the panel is closed, the panel and
-        // migration run again on every Start.
+        // Marked announced as soon as the stages are moved, so a quit before the panel is closed
+        // does not move them a second time.
         announcePanel.SetActive(true);
 
         changeClearedStatus();
+        PlayerPrefs.SetInt("isAnnounced", 1);
     }
 
 

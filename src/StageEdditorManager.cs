@@ -195,7 +195,7 @@ public class StageEdditorManager : MonoBehaviour {
                 
 
                 // A short upward ray is used to collect every collider near the tap point, not
-                // only the first one.
+                // only the first one; of those, only the ones under the tap point are kept.
                 RaycastHit2D[] hitObjs =  Physics2D.RaycastAll(pos, Vector2.up, 1.0f);
                 print("HitObjects.Length : " + hitObjs.Length);
 
@@ -209,7 +209,7 @@ public class StageEdditorManager : MonoBehaviour {
                 foreach (RaycastHit2D hi in hitObjs)
                 {
                     SpriteRenderer hitSR = hi.collider.gameObject.GetComponent<SpriteRenderer>();
-                    if (!hitSR)
+                    if (!hitSR || !hi.collider.OverlapPoint(pos))
                     {
                         continue;
                     }

@@ -480,7 +480,8 @@ public class UserStageManager : SingletonMonoBehaviourWithDestroy<UserStageManag
   }
 
   public void ReloadMyStage() {
-    GetMyStageList();
+    selectedMarkSet(0);
+    StageDataSaveSystem.LoadMyStageList();
   }
 
   public void MakeNewStage() {

@@ -66,6 +66,9 @@ public class EditorTests : GameTest
         Assert.Equal(3, rod.GetComponent<ObjInfo>().Weight);
         Run("tap 15 20", "wait 1");
         Assert.Equal(-300, Obj("UnderMenu").transform.localPosition.y, 1);
+        // Just below the rod only the axis is under the finger, so the tap picks the axis.
+        Run("tap 0 -0.6");
+        Assert.Equal(1f, Get<Slider>("WeightSlider").value);
         // The rod is drawn over the axis, so the press picks it; the menus close.
         Run("press 0 0", "move 5 10", "release", "wait 1");
         Near(5, 10, rod);

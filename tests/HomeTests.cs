@@ -57,6 +57,9 @@ public class HomeTests : GameTest
         OnPage(-4);
         Run("drag PSR 300 0", "wait 1");
         OnPage(-3);
+        // A drag a little longer than a page moves one page.
+        Run("drag PSR -1200 0", "wait 1");
+        OnPage(-4);
         Run("click 19", "wait 1");
         OnPage(-18);
         Run("click 1_2", "wait 2");
@@ -109,7 +112,7 @@ public class HomeTests : GameTest
         Assert.Equal("1_1 7_2", Cleared);
         Assert.Equal(1, PlayerPrefs.GetInt("IsNotAdEnabled"));
         Assert.True(ApplovinManager.Instance.IsNotAdEnabled);
-        Run("click CloseAnnounce");
+        // Quit before the panel is closed: the stages were moved once and are not moved again.
         Restart();
         Run("wait 1");
         Assert.False(Obj("announcePanel").activeSelf);

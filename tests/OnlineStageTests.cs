@@ -63,6 +63,8 @@ public class OnlineStageTests : GameTest
         Assert.Equal(new[] { "", "0.0000%" }, new[] { Text("Card2/titleText"), Text("Card2/percentText") });
         Assert.True(Obj("Card2/inEditObj").activeSelf && !Obj("Card2/publishedObj").activeSelf);
         Assert.True(Empty(3) && Plus(3) && Plus(12) && !Plus(1));
+        Run("click Reload", "wait 0.1");
+        Assert.Equal(3, Finds());
     }
 
     [Fact]

@@ -302,7 +302,7 @@ public class PageScrollRect : ScrollRect {
         {
             prevPageIndex = PlayerPrefs.GetInt("pageIndex", -1);
         }
-        var page = Mathf.RoundToInt(content.anchoredPosition.x / pageWidth);
+        var page = Mathf.RoundToInt((content.anchoredPosition.x + 550f) / pageWidth);
         if (page == prevPageIndex)
         {
             if (Mathf.Abs(eventData.delta.x) >= 1.0f)
