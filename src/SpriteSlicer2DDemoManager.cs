@@ -313,6 +313,7 @@ public class SpriteSlicer2DDemoManager : MonoBehaviour
             if (inEditor && isCantCutArea(mousePos.x))
             {
                 cantCutAlert();
+                cutStartVec = mousePos;
             }
             else
             {
@@ -379,9 +380,9 @@ public class SpriteSlicer2DDemoManager : MonoBehaviour
                 sequenceScale.Append(possibleTextTra.DOScale(Vector2.one, 0.2f));
             }
 
-            // The same x-range check, applied to the release point.
+            // The same x-range check, applied to the press and the release point.
             Vector3 upPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            if (inEditor && isCantCutArea(upPos.x))
+            if (inEditor && (isCantCutArea(cutStartVec.x) || isCantCutArea(upPos.x)))
             {
                 if(!SEManager.Instance.Mistake.isPlaying){
                     cantCutAlert();

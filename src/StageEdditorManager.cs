@@ -753,6 +753,7 @@ public class StageEdditorManager : MonoBehaviour {
         this.gameObject.SetActive(true);
 
         activateCutSystem(false);
+        activatePanel.SetActive(false);
 
         trashBox.GetComponent<TrashManager>().IsTrashEnable = true;
         trashBox.SetActive(true);
@@ -1110,7 +1111,12 @@ public class StageEdditorManager : MonoBehaviour {
         }
         else
         {
-            // Stages still being edited ask about saving first. Published ones leave at once.
+            // Stages still being edited ask about saving first. Published ones leave at once. A
+            // test play is stopped first, so the parts are saved where they were placed.
+            if (!InEditUI.activeSelf)
+            {
+                StopStage();
+            }
             saveCheck.SetActive(true);
         }
 

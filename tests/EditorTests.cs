@@ -122,6 +122,9 @@ public class EditorTests : GameTest
         Run("swipe -21 12 -21 4");
         Assert.True(SEManager.Instance.Mistake.isPlaying);
         Assert.NotEqual(Color.white, Get<Image>("CantCutLeft").color);
+        // A swipe from the band along y = 12, above the rod, cuts nothing.
+        Run("swipe -21 12 0 12");
+        Assert.True(rod);
         // The uncuttable rod stays whole; the rod takes the one cut; then nothing more is cut.
         Run("swipe 12 -3 12 -7", "swipe 0 12 0 4", "swipe -3 12 -3 4");
         Assert.True(cant && !rod && Obj("Rod(Clone)1") && Obj("Rod(Clone)2"));
@@ -135,6 +138,8 @@ public class EditorTests : GameTest
         Same(before, Records());
         Assert.True(Obj("ActivatePanel").activeSelf);
         Assert.Equal(1, SpriteSlicer2DDemoManager.Instance.possibleCount);
+        Run("click Stop");
+        Assert.False(Obj("ActivatePanel").activeSelf);
     }
 
     [Fact]
@@ -186,7 +191,8 @@ public class EditorTests : GameTest
         Assert.True(Obj("Card1/noData/plusImage").activeSelf);
         ToEditor();
         Add(2, 10, 3, 4);
-        Run("type TitleField Bridge", "click RemainMinus", "click Quit", "click SaveNew", "wait 3");
+        // The back key in a test play stops it, so the rod is saved where it was placed.
+        Run("type TitleField Bridge", "click RemainMinus", "click Start", "wait 1", "key Escape", "click SaveNew", "wait 3");
         Assert.Equal("Bridge", Obj("Card1/titleText").GetComponent<Text>().text);
         Assert.Equal(1, Obj("Card1/copyPanelTra").transform.childCount);
         Assert.Equal(9, Stored().GetProperty("PossibleCut").GetInt32());
