@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -21,13 +22,15 @@ namespace Host
         public static void Boot(string dataDir)
         {
             Engine.Reset(dataDir);
+            // A new start of the app: Purchaser's billing controller, kept in statics, begins empty.
+            foreach (string f in new[] { "m_StoreController", "m_StoreExtensionProvider" })
+                typeof(CompleteProject.Purchaser).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Application.logMessageReceived -= onLog;
             Application.logMessageReceived += onLog;
             Engine.Recorded -= onRecord;
             Engine.Recorded += onRecord;
             B.Init();
             Prefabs.Register(Scenes.Levels);
-            B.Made.Clear();
             Scenes.Register();
             Engine.Start();
         }
@@ -157,7 +160,7 @@ namespace Host
                         Frames(4 * Dt);
                         break;
                     case "tap": mouse(true, screen(a(1), a(2))); mouse(false, held); Frame(); break;
-                    case "press": mouse(true, screen(a(1), a(2))); break;
+                    case "press":
                     case "move": mouse(true, screen(a(1), a(2))); break;
                     case "release": mouse(false, held); Frame(); break;
                     case "turn": twoFingers(screen(a(1), a(2)), num(a(3)), 1f); break;

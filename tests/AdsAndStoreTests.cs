@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using CompleteProject;
 using Host;
 using UnityEngine;
@@ -10,13 +9,6 @@ using Xunit;
 
 public class AdsAndStoreTests : GameTest
 {
-    // Purchaser keeps the billing controller in statics across boots: each test starts with none.
-    public AdsAndStoreTests()
-    {
-        foreach (string f in new[] { "m_StoreController", "m_StoreExtensionProvider" })
-            typeof(Purchaser).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-    }
-
     // A returning player (not ad-free) with these hints (none stored if null), from Title through Home into a level.
     void Play(int? hints, string level = "1_6", params (string, object)[] prefs)
     {

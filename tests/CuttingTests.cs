@@ -1,28 +1,7 @@
-using System;
 using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
-
-// Plays from the Title scene; a swipe at x = -3 cuts the rod under Ball_A, which then falls onto Ball_B.
-public abstract class PlayTest : GameTest
-{
-    // Title: the first cut, then about 3 s to the first level (or Home when 1_1 is cleared).
-    protected void Start() { Run(CutStartPart, "wait 4"); }
-
-    protected void Clear() { Run(CutRod, "wait 6"); Assert.Equal("Cleared", Game.Scene); }
-
-    protected static SpriteSlicer2DDemoManager Demo { get { return SpriteSlicer2DDemoManager.Instance; } }
-    protected static string Text(string name) { return Get<UnityEngine.UI.Text>(name).text; }
-    protected static int Count(string prefix) { return Game.All().Count(go => go.name.StartsWith(prefix)); }
-
-    // Runs frames until the condition holds (at most the given seconds); returns whether it did.
-    protected static bool Until(Func<bool> done, float seconds = 5)
-    {
-        for (float t = 0; t < seconds; t += Game.Dt) { if (done()) return true; Game.Frame(); }
-        return done();
-    }
-}
 
 public class CuttingTests : PlayTest
 {

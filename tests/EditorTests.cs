@@ -12,7 +12,6 @@ using Xunit;
 public class EditorTests : GameTest
 {
     static StageEdditorManager Sem { get { return StageEdditorManager.Instance; } }
-    static UserStageManager Usm { get { return UserStageManager.Instance; } }
 
     // Every test starts on Title with 1-1 cleared, so the first cut leads Home.
     public EditorTests() { Restart(("status1_1", 2)); }

@@ -43,11 +43,31 @@ public abstract class GameTest : IDisposable
 
     protected static GameObject Obj(string name) { return Game.Find(name); }
     protected static T Get<T>(string name) where T : class { return Game.Find<T>(name); }
+    protected static string Text(string name) { return Get<UnityEngine.UI.Text>(name).text; }
+    protected static UserStageManager Usm { get { return UserStageManager.Instance; } }
     protected bool Logged(string text) { return Log.Any(l => l.Contains(text)); }
+
+    // Runs frames until the condition holds (at most the given seconds); returns whether it did.
+    protected static bool Until(Func<bool> done, float seconds = 5)
+    {
+        for (float t = 0; t < seconds; t += Game.Dt) { if (done()) return true; Game.Frame(); }
+        return done();
+    }
 
     public void Dispose()
     {
         Game.Output = Console.WriteLine;
         try { Directory.Delete(Data, true); } catch (IOException) { }
     }
+}
+
+public abstract class PlayTest : GameTest
+{
+    // Title: the first cut, then about 3 s to the first level (or Home when 1_1 is cleared).
+    protected void Start() { Run(CutStartPart, "wait 4"); }
+
+    protected void Clear() { Run(CutRod, "wait 6"); Assert.Equal("Cleared", Game.Scene); }
+
+    protected static SpriteSlicer2DDemoManager Demo { get { return SpriteSlicer2DDemoManager.Instance; } }
+    protected static int Count(string prefix) { return Game.All().Count(go => go.name.StartsWith(prefix)); }
 }

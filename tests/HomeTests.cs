@@ -19,7 +19,7 @@ public class HomeTests : GameTest
     void ToHome()
     {
         Run(CutStartPart);
-        while (Game.Scene != "Home") Game.Frame();
+        Assert.True(Until(() => Game.Scene == "Home"));
         Run("wait 1.5");
     }
 
@@ -40,7 +40,7 @@ public class HomeTests : GameTest
     {
         Restart(("status1_1", 2), ("status1_2", 2), ("isAnnounced", 1), ("pageIndex", -3));
         Run(CutStartPart);
-        while (Game.Scene != "Home") Game.Frame();
+        Assert.True(Until(() => Game.Scene == "Home"));
         Game.Frame();
         Assert.True(Obj("Levels").transform.localPosition.x > 1000);
         Run("wait 1.5");

@@ -80,7 +80,7 @@ public class LevelTests : PlayTest
         if (scene == "1_1") Assert.NotNull(Obj("Rod"));
     }
 
-    // From 1_2; the buttons fade, the keys but Space and Down load at once.
+    // From 1_2; Back and the arrow keys load at once, the other inputs fade.
     [Theory]
     [InlineData("click Next", "1_3", true)]
     [InlineData("click Back", "1_1", false)]

@@ -23,7 +23,6 @@ public class OnlineStageTests : GameTest
     // The store, with the player "me" named "Me" who favours stage B; then the game from Title to the UserStage scene.
     void Open(params object[] stages)
     {
-        Directory.CreateDirectory(Data);
         var user = new { objectId = "u", createDate = "2020-01-01T00:00:00.000Z", UserID = "me", UserName = "Me", FavoIDList = new[] { "B" } };
         File.WriteAllText(Path.Combine(Data, "ncmb.json"), JsonSerializer.Serialize(new { StageData = stages, UserData = new[] { user } }));
         Restart(("status1_1", 2), ("UserID", "me"));
@@ -37,12 +36,10 @@ public class OnlineStageTests : GameTest
             S("C", 10, 1, 5, days: 20), S("D", 500, 2, 50, days: 100, name: "Carol"), S("E", 999, 999, 99, false), S("F", 1, 1, 0, days: 2, name: "Dave") };
     }
 
-    static string Text(string name) { return Get<Text>(name).text; }
     static bool Empty(int card) { return Obj("Card" + card + "/noData").activeSelf; }
     static bool Plus(int card) { return Obj("Card" + card + "/noData/plusImage").activeInHierarchy; }
     static string Cards() { return string.Join(",", Enumerable.Range(1, 12).Where(i => !Empty(i)).Select(i => Text("Card" + i + "/titleText"))); }
     static int Finds() { return Engine.Records.Count(r => r == "NCMB find StageData"); }
-    static UserStageManager Usm { get { return UserStageManager.Instance; } }
 
     [Fact]
     public void OpeningShowsLoadingThenOwnCardsWithPicturesAndPlusSlots()
