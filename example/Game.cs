@@ -116,7 +116,7 @@ namespace Host
         static Vector2 held;
         static void mouse(bool down, Vector2 p) { held = p; Engine.SetMouse(down, p); Frame(); }
 
-        static Touch touch(int id, Vector2 p, TouchPhase phase) { return new Touch { fingerId = id, position = p, phase = phase }; }
+        static Touch touch(int id, Vector2 p, TouchPhase phase) { return new Touch { position = p, phase = phase }; }
 
         // Finger 0 holds at p; finger 1 lands at radius r, then moves to the turned angle and the scaled radius.
         static void twoFingers(Vector2 p, float degrees, float factor)

@@ -69,7 +69,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
         {
             objName = name;
@@ -158,21 +157,9 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        bool isEnabled = true;
+        public bool enabled { get; set; } = true;
 
-        public bool enabled
-        {
-            get { return isEnabled; }
-            set
-            {
-                if (isEnabled == value) return;
-                isEnabled = value;
-                MonoBehaviour mb = this as MonoBehaviour;
-                if (mb != null && mb.awoken && go.activeInHierarchy) World.Call(mb, value ? "OnEnable" : "OnDisable", null, false);
-            }
-        }
-
-        public bool isActiveAndEnabled { get { return isEnabled && go.activeInHierarchy; } }
+        public bool isActiveAndEnabled { get { return enabled && go.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -280,7 +267,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition
         {
@@ -288,7 +274,7 @@ namespace UnityEngine
             set { localPos = new Vector3(value.x, value.y, localPos.z); }
         }
 
-        public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
+        public Rect rect { get { return new Rect(-sizeDelta.x / 2f, -sizeDelta.y / 2f, sizeDelta.x, sizeDelta.y); } }
     }
 
     public class YieldInstruction { }
@@ -350,7 +336,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
         public static int frameCount { get; internal set; }
@@ -410,7 +395,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -419,7 +403,7 @@ namespace UnityEngine
     {
         internal static bool mouseHeld, mouseWasHeld, hostMouse;
         internal static Vector3 mousePos, hostMousePos;
-        internal static HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>(), hostKeys = new HashSet<KeyCode>();
+        internal static HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), hostKeys = new HashSet<KeyCode>();
         internal static Touch[] touchList = new Touch[0], hostTouches;
 
         internal static void BeginFrame()
@@ -428,7 +412,6 @@ namespace UnityEngine
             Vector3 last = mousePos;
             mouseHeld = hostMouse;
             mousePos = hostMousePos;
-            keysUp = new HashSet<KeyCode>(keysHeld.Except(hostKeys));
             keysDown = new HashSet<KeyCode>(hostKeys.Except(keysHeld));
             keysHeld = hostKeys;
             hostKeys = new HashSet<KeyCode>();
@@ -455,9 +438,6 @@ namespace UnityEngine
         {
             switch (name)
             {
-                case "space": return KeyCode.Space;
-                case "escape": return KeyCode.Escape;
-                case "return": return KeyCode.Return;
                 case "up": return KeyCode.UpArrow;
                 case "down": return KeyCode.DownArrow;
                 case "left": return KeyCode.LeftArrow;
@@ -649,7 +629,7 @@ namespace UnityEngine
             return true;
         }
 
-        // Awake and OnEnable for a component, now or once the scene being built is complete.
+        // Awake for a component, now or once the scene being built is complete.
         internal static void Wake(Component c)
         {
             if (!(c is MonoBehaviour mb) || c.go.isPrefab) return;
@@ -657,7 +637,6 @@ namespace UnityEngine
             if (mb.awoken || !c.go.activeInHierarchy) return;
             mb.awoken = true;
             Call(mb, "Awake", null, false);
-            if (mb.enabled && c.go.activeInHierarchy && !mb.destroyed) Call(mb, "OnEnable", null, false);
         }
 
         internal static void ActivationChanged(GameObject go, bool nowActive)
@@ -668,8 +647,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in list)
             {
                 if (mb.destroyed || mb.go.activeInHierarchy != nowActive) continue;
-                if (nowActive) { if (!mb.awoken) Wake(mb); else if (mb.enabled) Call(mb, "OnEnable", null, false); }
-                else if (mb.awoken && mb.enabled) Call(mb, "OnDisable", null, false);
+                if (nowActive && !mb.awoken) Wake(mb);
             }
         }
 
@@ -692,11 +670,7 @@ namespace UnityEngine
             if (obj is Component c)
             {
                 if (c is Transform) return;
-                if (c is MonoBehaviour mb && mb.awoken)
-                {
-                    if (mb.enabled && c.go.activeInHierarchy) Call(mb, "OnDisable", null, false);
-                    Call(mb, "OnDestroy", null, false);
-                }
+                if (c is MonoBehaviour mb && mb.awoken) Call(mb, "OnDestroy", null, false);
                 c.destroyed = true;
                 c.go.components.Remove(c);
                 if (c is MonoBehaviour b) behaviours.Remove(b);
@@ -848,7 +822,6 @@ namespace UnityEngine
 
         internal static void Frame(float dt)
         {
-            Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
             Time.realtimeSinceStartup += dt;
@@ -872,8 +845,7 @@ namespace UnityEngine
 
             foreach (MonoBehaviour mb in running()) Call(mb, "Update", null, false);
             resume(false);
-            DG.Tweening.DOTween.Tick(Time.deltaTime, Time.unscaledDeltaTime);
-            foreach (MonoBehaviour mb in running()) Call(mb, "LateUpdate", null, false);
+            DG.Tweening.DOTween.Tick(Time.deltaTime, dt);
             foreach (MonoBehaviour mb in running()) Call(mb, "OnGUI", null, false);
             resume(true);
 

@@ -55,7 +55,7 @@ namespace UnityEngine
         [SerializeField] protected Vector2 m_Offset;
         [SerializeField] bool m_Fit;
 
-        public Vector2 offset { get { Fit(); return m_Offset; } set { Fit(); m_Offset = value; } }
+        public Vector2 offset { get { Fit(); return m_Offset; } }
         public Rigidbody2D attachedRigidbody => GetComponent<Rigidbody2D>();
 
         public Bounds bounds
@@ -105,7 +105,7 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         [SerializeField] Vector2 m_Size = Vector2.one;
-        public Vector2 size { get { Fit(); return m_Size; } set { Fit(); m_Size = value; } }
+        public Vector2 size { get { Fit(); return m_Size; } }
         internal override void FitTo(Bounds b) { m_Size = b.size; m_Offset = b.center; }
         internal override void Shapes(List<Shape> o) => o.Add(Poly(Box(Vector2.zero, m_Size * 0.5f)));
     }
@@ -125,34 +125,14 @@ namespace UnityEngine
 
     public class PolygonCollider2D : Collider2D
     {
-        [SerializeField] Vector2[][] m_Paths = { Box(Vector2.zero, new Vector2(0.5f, 0.5f)) };
+        [SerializeField] Vector2[] m_Points = Box(Vector2.zero, new Vector2(0.5f, 0.5f));
 
-        public Vector2[] points { get => pathCount > 0 ? GetPath(0) : new Vector2[0]; set => SetPath(0, value); }
-        internal override void FitTo(Bounds b) { m_Paths = new[] { Box(b.center, b.extents) }; }
-
-        public int pathCount
-        {
-            get { Fit(); return m_Paths.Length; }
-            set
-            {
-                Fit();
-                int n = m_Paths.Length;
-                Array.Resize(ref m_Paths, Mathf.Max(0, value));
-                for (int i = n; i < m_Paths.Length; i++) m_Paths[i] = new Vector2[0];
-            }
-        }
-
-        public Vector2[] GetPath(int index) { Fit(); return (Vector2[])m_Paths[index].Clone(); }
-
-        public void SetPath(int index, Vector2[] points)
-        {
-            if (index >= pathCount) pathCount = index + 1;
-            m_Paths[index] = (Vector2[])points.Clone();
-        }
+        public Vector2[] points { get { Fit(); return (Vector2[])m_Points.Clone(); } set { Fit(); m_Points = (Vector2[])value.Clone(); } }
+        internal override void FitTo(Bounds b) { m_Points = Box(b.center, b.extents); }
 
         internal override void Shapes(List<Shape> o)
         {
-            foreach (var p in m_Paths) if (p != null && p.Length >= 3) o.Add(Poly(p));
+            if (m_Points.Length >= 3) o.Add(Poly(m_Points));
         }
     }
 
@@ -176,7 +156,6 @@ namespace UnityEngine
     public class HingeJoint2D : Joint2D
     {
         public Vector2 anchor, connectedAnchor;
-        public bool autoConfigureConnectedAnchor = true;
         [NonSerialized] bool m_Configured;
 
         internal bool Broken => (object)connectedBody != null && !connectedBody;
@@ -185,7 +164,6 @@ namespace UnityEngine
         {
             if (m_Configured) return;
             m_Configured = true;
-            if (!autoConfigureConnectedAnchor) return;
             Vector3 wa = transform.TransformPoint(anchor);
             connectedAnchor = connectedBody ? (Vector2)connectedBody.transform.InverseTransformPoint(wa) : (Vector2)wa;
         }
@@ -215,19 +193,19 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        public static Vector2 gravity = new Vector2(0f, -9.81f);
+        public static readonly Vector2 gravity = new Vector2(0f, -9.81f);
         const float Skin = 0.01f, MaxMove = 0.15f;
         static HashSet<(Collider2D, Collider2D)> s_Touch = new HashSet<(Collider2D, Collider2D)>(), s_Trig = new HashSet<(Collider2D, Collider2D)>();
 
         static Physics2D()
         {
-            Engine.OnReset += () => { s_Touch.Clear(); s_Trig.Clear(); gravity = new Vector2(0f, -9.81f); };
+            Engine.OnReset += () => { s_Touch.Clear(); s_Trig.Clear(); };
         }
 
         static List<Collider2D> Live()
         {
             var l = new List<Collider2D>();
-            foreach (var c in Object.FindObjectsOfType<Collider2D>()) if (c && c.isActiveAndEnabled) l.Add(c);
+            foreach (var c in Object.FindObjectsOfType<Collider2D>()) if (c.isActiveAndEnabled) l.Add(c);
             return l;
         }
 
@@ -358,8 +336,7 @@ namespace UnityEngine
         {
             if (dt <= 0f) return;
             var cols = Live();
-            var bodies = new List<Rigidbody2D>();
-            foreach (var b in Object.FindObjectsOfType<Rigidbody2D>()) if (b && b.gameObject.activeInHierarchy) bodies.Add(b);
+            var bodies = new List<Rigidbody2D>(Object.FindObjectsOfType<Rigidbody2D>());
             var pins = new Dictionary<Rigidbody2D, List<HingeJoint2D>>();
             foreach (var j in Object.FindObjectsOfType<HingeJoint2D>())
             {

@@ -25,15 +25,12 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        Texture2D _tex; Rect _rect; Vector2 _pivot; float _ppu;
+        Rect _rect; Vector2 _pivot; float _ppu;
         Sprite() { }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-            => new Sprite { _tex = texture, _rect = rect, _pivot = pivot, _ppu = pixelsPerUnit, name = texture != null ? texture.name : "" };
-        public Texture2D texture => _tex;
-        public Rect rect => _rect;
+            => new Sprite { _rect = rect, _pivot = pivot, _ppu = pixelsPerUnit, name = texture != null ? texture.name : "" };
         // In pixels from the rect's bottom-left, as in Unity.
         public Vector2 pivot => Vector2.Scale(_rect.size, _pivot);
-        public float pixelsPerUnit => _ppu;
         public Bounds bounds => new Bounds((_rect.size * 0.5f - pivot) / _ppu, new Vector3(_rect.width / _ppu, _rect.height / _ppu, 0.2f));
     }
 
@@ -62,14 +59,8 @@ namespace UnityEngine
             if (x < 0 || y < 0 || x >= width || y >= height) return;
             Color32 k = c; if (noAlpha) k.a = 255; px[y * width + x] = k;
         }
-        // Reads from the screen, which is blank (opaque black).
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
-        {
-            int sx = (int)source.x, sy = (int)source.y, w = (int)source.width, h = (int)source.height;
-            for (int j = 0; j < h; j++)
-                for (int i = 0; i < w; i++)
-                    if (sx + i >= 0 && sy + j >= 0 && sx + i < Screen.width && sy + j < Screen.height) SetPixel(destX + i, destY + j, Color.black);
-        }
+        // The blank screen is opaque black, as a new RGB24 texture already is.
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true) { }
         public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
         public byte[] EncodeToPNG() => Png(width, height, (x, y) => px[y * width + x]);
 

@@ -130,9 +130,8 @@ namespace UnityEngine.Purchasing
 
         public void RestoreTransactions(Action<bool> callback)
         {
-            bool apple = Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.OSXPlayer;
-            Engine.Record("purchase restore " + (apple ? "done" : "unsupported"));
-            callback(apple);
+            Engine.Record("purchase restore done");
+            callback(true);
         }
     }
 }

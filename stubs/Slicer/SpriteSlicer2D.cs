@@ -160,9 +160,6 @@ public static class SpriteSlicer2D
         Transform tra = obj.transform;
         GameObject half = Object.Instantiate(obj, tra.parent);
         half.name = obj.name + suffix;
-        half.transform.position = tra.position;
-        half.transform.rotation = tra.rotation;
-        half.transform.localScale = tra.localScale;
 
         foreach (Collider2D col in half.GetComponents<Collider2D>())
         {
