@@ -116,21 +116,21 @@ namespace Host
         static Vector2 held;
         static void mouse(bool down, Vector2 p) { held = p; Engine.SetMouse(down, p); Frame(); }
 
-        static Touch touch(int id, Vector2 p, TouchPhase phase) { return new Touch { position = p, phase = phase }; }
+        static Touch touch(Vector2 p, TouchPhase phase) { return new Touch { position = p, phase = phase }; }
 
         // Finger 0 holds at p; finger 1 lands at radius r, then moves to the turned angle and the scaled radius.
         static void twoFingers(Vector2 p, float degrees, float factor)
         {
             const float r = 200f;
             Func<float, Vector2> at = k => p + new Vector2(Mathf.Cos(degrees * k * Mathf.Deg2Rad), Mathf.Sin(degrees * k * Mathf.Deg2Rad)) * r * (1 + (factor - 1) * k);
-            Engine.SetTouches(touch(0, p, TouchPhase.Began));
+            Engine.SetTouches(touch(p, TouchPhase.Began));
             mouse(true, p);
             for (int i = 0; i <= 10; i++)
             {
-                Engine.SetTouches(touch(0, p, TouchPhase.Stationary), touch(1, at(i / 10f), i == 0 ? TouchPhase.Began : TouchPhase.Moved));
+                Engine.SetTouches(touch(p, TouchPhase.Stationary), touch(at(i / 10f), i == 0 ? TouchPhase.Began : TouchPhase.Moved));
                 mouse(true, p);
             }
-            Engine.SetTouches(touch(0, p, TouchPhase.Ended), touch(1, at(1), TouchPhase.Ended));
+            Engine.SetTouches(touch(p, TouchPhase.Ended), touch(at(1), TouchPhase.Ended));
             mouse(false, p);
             Frame();
         }
