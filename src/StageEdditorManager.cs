@@ -164,8 +164,7 @@ public class StageEdditorManager : MonoBehaviour {
             StartStage();
 
             idButton.SetActive(true);
-            string stageID = UserStageManager.Instance.CurrentStageID; 
-            idText.text = "ID : " + stageID ;
+            idText.text = "ID : " + UserStageManager.Instance.CurrentStageID;
             FavoUI.SetActive(true);
             FavoriteManager.Instance.SetFavo();
             shareButton.SetActive(true);
@@ -187,7 +186,7 @@ public class StageEdditorManager : MonoBehaviour {
     {
         if (Input.GetMouseButtonDown(0))
         {
-            Vector2 pos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            Vector2 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             Collider2D col = Physics2D.OverlapPoint(pos);
 
             if (col)
@@ -406,7 +405,7 @@ public class StageEdditorManager : MonoBehaviour {
 
             if (touch1.phase == TouchPhase.Moved)
             {
-                Vector3 vector3 = (Vector3)touch1.position;
+                Vector3 vector3 = touch1.position;
                 vector3.z = 0.0f;
                 screenToWorldPointPosition = Camera.main.ScreenToWorldPoint(vector3);
 
@@ -443,8 +442,7 @@ public class StageEdditorManager : MonoBehaviour {
                 selectedObj.transform.rotation = Quaternion.Euler(0f, 0f, originalRotationZ + (dir - originalDir));
 
                 //拡大縮小
-                float nowDis = distanceOfFingers;
-                float span = nowDis - originalDisOfFins;
+                float span = distanceOfFingers - originalDisOfFins;
 
                 if (canChangeScale(selectedObj))
                 {
