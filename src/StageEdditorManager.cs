@@ -198,17 +198,17 @@ public class StageEdditorManager : MonoBehaviour {
                 RaycastHit2D[] hitObjs =  Physics2D.RaycastAll(pos, Vector2.up, 1.0f);
                 print("HitObjects.Length : " + hitObjs.Length);
 
-                RaycastHit2D maxSortingOrder = new RaycastHit2D();
+                RaycastHit2D topHit = new RaycastHit2D();
                 // Starting at -1 lets a part with sorting order 0 still win.
                 int currentOrder = -1;
 
                 // Of all colliders hit, the one drawn on top wins, so a tap picks the part the
                 // player sees. Hits without a SpriteRenderer, or named "no_raycast", are never
                 // selected.
-                foreach (RaycastHit2D hi in hitObjs)
+                foreach (RaycastHit2D hit in hitObjs)
                 {
-                    SpriteRenderer hitSR = hi.collider.gameObject.GetComponent<SpriteRenderer>();
-                    if (!hitSR || !hi.collider.OverlapPoint(pos))
+                    SpriteRenderer hitSR = hit.collider.gameObject.GetComponent<SpriteRenderer>();
+                    if (!hitSR || !hit.collider.OverlapPoint(pos))
                     {
                         continue;
                     }
@@ -222,14 +222,14 @@ public class StageEdditorManager : MonoBehaviour {
                     int hitOrder = hitSR.sortingOrder;
                     if (hitOrder > currentOrder)
                     {
-                        maxSortingOrder = hi;
+                        topHit = hit;
                         currentOrder = hitOrder;
                     }
                 }
 
-                if (maxSortingOrder)
+                if (topHit)
                 {
-                    selectedObj = maxSortingOrder.collider.gameObject;
+                    selectedObj = topHit.collider.gameObject;
 
 
                     SwitchUnderMenuPosition(false);
@@ -364,9 +364,9 @@ public class StageEdditorManager : MonoBehaviour {
         // 4 degrees per frame, up and down change its scale by 0.2 per frame.
         if (Application.isEditor)
         {
-            Vector3 mousecomp = Input.mousePosition;
-            mousecomp.z = 0.0f;
-            screenToWorldPointPosition = Camera.main.ScreenToWorldPoint(mousecomp);
+            Vector3 mousePoint = Input.mousePosition;
+            mousePoint.z = 0.0f;
+            screenToWorldPointPosition = Camera.main.ScreenToWorldPoint(mousePoint);
            
             Vector2 newCenter = new Vector2(screenToWorldPointPosition.x , screenToWorldPointPosition.y) + gapToCenter;
 
@@ -405,9 +405,9 @@ public class StageEdditorManager : MonoBehaviour {
 
             if (touch1.phase == TouchPhase.Moved)
             {
-                Vector3 vector3 = touch1.position;
-                vector3.z = 0.0f;
-                screenToWorldPointPosition = Camera.main.ScreenToWorldPoint(vector3);
+                Vector3 touchPoint = touch1.position;
+                touchPoint.z = 0.0f;
+                screenToWorldPointPosition = Camera.main.ScreenToWorldPoint(touchPoint);
 
                 Vector2 newCenter = new Vector2(screenToWorldPointPosition.x, screenToWorldPointPosition.y) + gapToCenter;
 
@@ -599,26 +599,26 @@ public class StageEdditorManager : MonoBehaviour {
 
     }
 
-    private void activateCutSystem(bool b)
+    private void activateCutSystem(bool active)
     {
-        GameObject btns = SpriteSlicer2DDemoManager.Instance.Buttons;
-        if (btns)
+        GameObject buttons = SpriteSlicer2DDemoManager.Instance.Buttons;
+        if (buttons)
         {
-            btns.SetActive(b);
+            buttons.SetActive(active);
         }
 
         GameObject inputSupporter = SpriteSlicer2DDemoManager.Instance.inputSupporter;
         if (inputSupporter)
         {
             // This only ever hides the input supporter. Showing it again is left to other code.
-            if (!b)
+            if (!active)
             {
-                inputSupporter.SetActive(b);
+                inputSupporter.SetActive(active);
             }
             
         }
 
-        DemoManagerObj.SetActive(b);
+        DemoManagerObj.SetActive(active);
     }
 
     public void ActivateStageObjs()
@@ -787,16 +787,16 @@ public class StageEdditorManager : MonoBehaviour {
     public List<double[]> GetCurrentObjInfoByDoubleArrayList()
     {
 
-        List<double[]> doubleArryList = new List<double[]>();
-        foreach (Transform ta in inGameObjectsTra)
+        List<double[]> objInfoList = new List<double[]>();
+        foreach (Transform groupTra in inGameObjectsTra)
         {
-            foreach (Transform obj in ta)
+            foreach (Transform obj in groupTra)
             {
-                doubleArryList.Add(obj.GetComponent<ObjInfo>().GetObjInfoByDoubleArray());
+                objInfoList.Add(obj.GetComponent<ObjInfo>().GetObjInfoByDoubleArray());
             }
         }
 
-        return doubleArryList;
+        return objInfoList;
 
     }
 
@@ -805,20 +805,20 @@ public class StageEdditorManager : MonoBehaviour {
     #region (((((Objの生成・削除)))))
     public void DeleteAllObjs()
     {
-        foreach (Transform ta in inGameObjectsTra)
+        foreach (Transform groupTra in inGameObjectsTra)
         {
-            foreach (Transform obj in ta)
+            foreach (Transform obj in groupTra)
             {
                 Destroy(obj.gameObject);
             }
         }
     }
 
-    public void SetObjs(ArrayList Info)
+    public void SetObjs(ArrayList stageInfoList)
     {
         currentSortingOrder = 0;
 
-        foreach (ArrayList arr in Info)
+        foreach (ArrayList arr in stageInfoList)
         {
             print("array count " + arr.Count);
             // Records longer than ten fields or shapes of 50 and above are treated as coming from
@@ -1030,9 +1030,9 @@ public class StageEdditorManager : MonoBehaviour {
     public bool IsEnableAddObj()
     {
         int objCount = 0;
-        foreach (Transform ta in inGameObjectsTra)
+        foreach (Transform groupTra in inGameObjectsTra)
         {
-            foreach (Transform obj in ta)
+            foreach (Transform obj in groupTra)
             {
                 objCount++;
             }
