@@ -40,7 +40,7 @@ public class SpriteSlicer2DDemoManager : MonoBehaviour
     GameObject restartButton;
 
     Transform possibleTextTra;
-    Text possibleText2;
+    Text possibleText;
 
     [HideInInspector]
     public GameObject Buttons;
@@ -104,20 +104,20 @@ public class SpriteSlicer2DDemoManager : MonoBehaviour
        
         // These prefabs are spawned before the editor and cleared-scene returns below, so they
         // appear in every scene that has this component.
-        GameObject ApplovinManager = (GameObject)Resources.Load("Prefabs/ApplovinManager");
-        Instantiate(ApplovinManager);
+        GameObject applovinManagerPrefab = (GameObject)Resources.Load("Prefabs/ApplovinManager");
+        Instantiate(applovinManagerPrefab);
 
-        GameObject FadeManager = (GameObject)Resources.Load("Prefabs/FadeManager");
-        Instantiate(FadeManager);
+        GameObject fadeManagerPrefab = (GameObject)Resources.Load("Prefabs/FadeManager");
+        Instantiate(fadeManagerPrefab);
 
-        GameObject BGM = (GameObject)Resources.Load("Prefabs/BGM");
-        Instantiate(BGM);
+        GameObject bgmPrefab = (GameObject)Resources.Load("Prefabs/BGM");
+        Instantiate(bgmPrefab);
 
-        GameObject SEManager = (GameObject)Resources.Load("Prefabs/SEManager");
-        Instantiate(SEManager);
+        GameObject seManagerPrefab = (GameObject)Resources.Load("Prefabs/SEManager");
+        Instantiate(seManagerPrefab);
 
-        GameObject BackCamera = (GameObject)Resources.Load("Prefabs/BackCamera");
-        Instantiate(BackCamera);
+        GameObject backCameraPrefab = (GameObject)Resources.Load("Prefabs/BackCamera");
+        Instantiate(backCameraPrefab);
 
 
 
@@ -148,16 +148,16 @@ public class SpriteSlicer2DDemoManager : MonoBehaviour
     }
 
     //指定された変数が始点・終点どちらの白丸を動かすか
-    public void MoveWhiteDot(bool isStart, Vector3 v)
+    public void MoveWhiteDot(bool isStart, Vector3 position)
     {
         if (isStart)//falseなら終点
         {
-            startDot.position = v;
+            startDot.position = position;
 
         }
         else
         {
-            endDot.position = v;
+            endDot.position = position;
         }
 
     }
@@ -200,9 +200,9 @@ public class SpriteSlicer2DDemoManager : MonoBehaviour
 
     private void UpdateText()
     {
-        if (possibleText2 != null)
+        if (possibleText != null)
         {
-            possibleText2.text = "" + possibleCount;
+            possibleText.text = "" + possibleCount;
         }
 
 
@@ -214,8 +214,8 @@ public class SpriteSlicer2DDemoManager : MonoBehaviour
         // Parented under Canvas and reset to unit scale and origin. Children are read by index (0
         // count text, 4 restart, 5 hint, 6 hint container), so the prefab's child order must stay
         // fixed.
-        GameObject buttons = (GameObject)Resources.Load("Prefabs/Buttons");
-        Buttons = Instantiate(buttons,GameObject.Find("Canvas").transform);
+        GameObject buttonsPrefab = (GameObject)Resources.Load("Prefabs/Buttons");
+        Buttons = Instantiate(buttonsPrefab,GameObject.Find("Canvas").transform);
         Buttons.transform.localScale=Vector2.one;
         Buttons.transform.localPosition=Vector2.zero;
         if(IsStartScene){
@@ -225,7 +225,7 @@ public class SpriteSlicer2DDemoManager : MonoBehaviour
             Instantiate(bg);
         }
         
-        possibleText2 = Buttons.transform.GetChild(0).GetComponent<Text>();
+        possibleText = Buttons.transform.GetChild(0).GetComponent<Text>();
         possibleTextTra = Buttons.transform.GetChild(0);
         restartButton = Buttons.transform.GetChild(4).gameObject;
         hintButton = Buttons.transform.GetChild(5).gameObject;
