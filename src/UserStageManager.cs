@@ -331,8 +331,8 @@ public class UserStageManager : SingletonMonoBehaviourWithDestroy<UserStageManag
   }
 
 
-  private Color colorOfSelected_Search( bool b ) {
-    if ( b ) {
+  private Color colorOfSelected_Search( bool isSelected ) {
+    if ( isSelected ) {
       return Color.white;
     } else {
       // Unselected search buttons are white at alpha 50/255, about 20%.
@@ -345,8 +345,8 @@ public class UserStageManager : SingletonMonoBehaviourWithDestroy<UserStageManag
   /// </summary>
   void movePage() {
 		var pageNum = 0;
-		var nextSetY = -550f + pageNum * PSR.pageWidth;
-		PSR.content.anchoredPosition = new Vector2(nextSetY, PSR.content.anchoredPosition.y);
+		var pageX = -550f + pageNum * PSR.pageWidth;
+		PSR.content.anchoredPosition = new Vector2(pageX, PSR.content.anchoredPosition.y);
     if ( SingletonMonoBehaviour<PageMarkManager>.Instance ) {
       SingletonMonoBehaviour<PageMarkManager>.Instance.ChangeMark( 0 );
     }
@@ -430,8 +430,7 @@ public class UserStageManager : SingletonMonoBehaviourWithDestroy<UserStageManag
   }
 
   public bool isAlreadyFavo( string id ) {
-    bool result = FavoIDList.Contains( id );
-    return result;
+    return FavoIDList.Contains( id );
   }
 
 
