@@ -7,27 +7,26 @@ public static class Utility
 {
   public static List<string> ArrayListToStringList(ArrayList array)
 	{
-		List<string> new_List = new List<string>();
+		List<string> strings = new List<string>();
 		for (int i = 0; i < array.Count; i++)
 		{
-			string s = Convert.ToString(array[i]);
-			new_List.Add(s);
+			strings.Add(Convert.ToString(array[i]));
 		}
-		return new_List;
+		return strings;
 	}
 	
   public static ArrayList DoubleArrayListToArrayList(List<double[]> DoubleArrayList)
     {
-      ArrayList arrayList = new ArrayList();
+      ArrayList rows = new ArrayList();
       for (int i = 0; i < DoubleArrayList.Count; i++)
       {
-        ArrayList arrayList1 = new ArrayList();
+        ArrayList row = new ArrayList();
         for (int j = 0; j < DoubleArrayList[i].Length; j++)
         {
-          arrayList1.Add(DoubleArrayList[i][j]);
+          row.Add(DoubleArrayList[i][j]);
         }
-        arrayList.Add(arrayList1);
+        rows.Add(row);
       }
-      return arrayList;
+      return rows;
     }
 }
