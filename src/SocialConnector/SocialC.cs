@@ -149,11 +149,11 @@ namespace SocialConnector
             if(UserStageManager.Instance)
             {
                 var id = UserStageManager.Instance.CurrentStageID;
-                var relesed = UserStageManager.Instance.CurrentIsReleased;
+                var isReleased = UserStageManager.Instance.CurrentIsReleased;
 
                 // The stage ID is included only when it is non-empty and released. Otherwise only
                 // the hashtag and store links are shared.
-                if(id.Length > 0 && relesed)
+                if(id.Length > 0 && isReleased)
                 {
                     text = "STAGE ID : " + id + "\n #SlashDots\n"
                         + "  [iOS]https://goo.gl/SydbPr \n [Android]https://goo.gl/f5sJLg";
@@ -183,10 +183,9 @@ namespace SocialConnector
         public IEnumerator ShareForTitle()
         {
             // toplastをbyte配列に入れる
-            var tex2d = toplast;
             // This replaces any earlier screenshot at imagePath with the toplast texture. The
             // banner is left alone because nothing is captured.
-            byte[] bytes = tex2d.EncodeToPNG();
+            byte[] bytes = toplast.EncodeToPNG();
 
             // 引数を絶対パスにしておかないと、Linux系プラットフォームで例外が発生する
             System.IO.File.WriteAllBytes(imagePath, bytes);
