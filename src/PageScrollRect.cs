@@ -124,7 +124,7 @@ public class PageScrollRect : ScrollRect {
             page = -maxPageIndex;
         }
 
-        float x = -550f + (float) page * pageWidth;
+        float x = -550f + page * pageWidth;
 
 
         DOTween.To(() => content.anchoredPosition,
