@@ -48,13 +48,13 @@ class goScreenCapture : MonoBehaviour{
         rig2D.isKinematic = true;
         ScreenImage.AddComponent<SpriteRenderer>();
 
-        ScreenImage.GetComponent<SpriteRenderer>().sprite = Sprite.Create(texture, new Rect(0, 0, (int)x, (int)y), new Vector2(0.5f, 0.5f));
+        ScreenImage.GetComponent<SpriteRenderer>().sprite = Sprite.Create(texture, new Rect(0, 0, x, y), new Vector2(0.5f, 0.5f));
         FillScreen(ScreenImage);
         ScreenImage.GetComponent<SpriteRenderer>().sortingLayerName = "Forward";
-        BoxCollider2D bc = ScreenImage.AddComponent<BoxCollider2D>();
+        ScreenImage.AddComponent<BoxCollider2D>();
 
 
-        RodScript rs = ScreenImage.AddComponent<RodScript>();
+        ScreenImage.AddComponent<RodScript>();
 
 
         endZoom();
