@@ -33,9 +33,9 @@ public class MainSoundScript : MonoBehaviour
         AS = GetComponent<AudioSource>();
         
         // Any non-zero value mutes the music. 0, the default, plays it.
-        int sound = PlayerPrefs.GetInt("isEnabledBGM", 0);
+        int bgmMuted = PlayerPrefs.GetInt("isEnabledBGM", 0);
         
-        if (sound != 0)
+        if (bgmMuted != 0)
         {
 
             AS.volume = 0f;
@@ -76,12 +76,12 @@ public class MainSoundScript : MonoBehaviour
         {
             if (Input.GetKeyDown(KeyCode.Escape))
             {
-                espPressed();
+                escapePressed();
             }
         }
     }
 
-    private void espPressed()
+    private void escapePressed()
     {
         string sceneName = SceneManager.GetActiveScene().name;
 
@@ -120,7 +120,7 @@ public class MainSoundScript : MonoBehaviour
 
     private void dialogOpen()
     {
-        string str = "Exit App";
+        string message = "Exit App";
         string btnYesName = "Yes";
         string btnNoName = "No";
 
@@ -128,47 +128,47 @@ public class MainSoundScript : MonoBehaviour
         switch (Application.systemLanguage)
         {
             case SystemLanguage.Japanese:
-                str = "アプリを終了しますか？";
+                message = "アプリを終了しますか？";
                 btnYesName = "はい";
                 btnNoName = "いいえ";
                 break;
             case SystemLanguage.Arabic:
-                str = "إنهاء التطبيق؟";
+                message = "إنهاء التطبيق؟";
                 btnYesName = "نعم فعلا";
                 btnNoName = "لا";
                 break;
             case SystemLanguage.Spanish:
-                str = "¿Salir de la aplicación?";
+                message = "¿Salir de la aplicación?";
                 btnYesName = "Sí";
                 btnNoName = "No";
                 break;
             case SystemLanguage.German:
-                str = "Beenden Sie die Anwendung?";
+                message = "Beenden Sie die Anwendung?";
                 btnYesName = "Ja";
                 btnNoName = "Nein";
                 break;
             case SystemLanguage.French:
-                str = "Quittez l'application?";
+                message = "Quittez l'application?";
                 btnYesName = "Oui";
                 btnNoName = "Non";
                 break;
             case SystemLanguage.Russian:
-                str = "Выйти из приложения?";
+                message = "Выйти из приложения?";
                 btnYesName = "да";
                 btnNoName = "нет";
                 break;
             case SystemLanguage.Korean:
-                str = "응용 프로그램을 종료 하시겠습니까?";
+                message = "응용 프로그램을 종료 하시겠습니까?";
                 btnYesName = "예";
                 btnNoName = "아니";
                 break;
             case SystemLanguage.ChineseSimplified:
-                str = "退出应用程序？";
+                message = "退出应用程序？";
                 btnYesName = "是";
                 btnNoName = "没有";
                 break;
             case SystemLanguage.ChineseTraditional:
-                str = "退出應用程序？";
+                message = "退出應用程序？";
                 btnYesName = "是";
                 btnNoName = "沒有";
                 break;
@@ -176,7 +176,7 @@ public class MainSoundScript : MonoBehaviour
 
         DialogManager.Instance.SetLabel(btnYesName, btnNoName, "Close");
 
-        DialogManager.Instance.ShowSelectDialog(str, (result) =>
+        DialogManager.Instance.ShowSelectDialog(message, (result) =>
         {
             Debug.Log("result:" + result);
 
