@@ -22,16 +22,16 @@ public class DebugManager : MonoBehaviour
     public void PrefSet()
     {
 
-        for (int i = 1; i < 19; i++)
+        for (int world = 1; world < 19; world++)
         {
 
 
 
 
-            for (int i2 = 1; i2 < 7; i2++)
+            for (int level = 1; level < 7; level++)
             {
 
-                PlayerPrefs.SetInt("status" + i + "_" + i2, 1);
+                PlayerPrefs.SetInt("status" + world + "_" + level, 1);
             }
 
 
@@ -51,16 +51,16 @@ public class DebugManager : MonoBehaviour
     /// </summary>
     public void PrefSet2()
     {
-        for (int i = 1; i < 19; i++)
+        for (int world = 1; world < 19; world++)
         {
 
 
 
 
-            for (int i2 = 1; i2 < 7; i2++)
+            for (int level = 1; level < 7; level++)
             {
 
-                PlayerPrefs.SetInt("status" + i + "_" + i2, 2);
+                PlayerPrefs.SetInt("status" + world + "_" + level, 2);
             }
 
 
