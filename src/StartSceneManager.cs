@@ -50,8 +50,8 @@ public class StartSceneManager : MonoBehaviour {
 	void homeScene(){
 		// When status1_1 is 2, the preloaded Home opens. Otherwise the player goes to stage 1_1
 		// with BGM 1.
-		int stage3_4 = PlayerPrefs.GetInt( "status1_1", 0 );
-		if ( stage3_4 == 2 ) {
+		int firstStageStatus = PlayerPrefs.GetInt( "status1_1", 0 );
+		if ( firstStageStatus == 2 ) {
       loadRequest.allowSceneActivation = true;
     } else {
       MainSoundScript.Instance.Play(1);
