@@ -8,8 +8,8 @@ public class CutRemain : MonoBehaviour {
         // Only in the cleared scene. A missing key shows 0.
         if (!SpriteSlicer2DDemoManager.Instance.isClearedScene) return;
 
-        int i = PlayerPrefs.GetInt("cutRemain");
-        this.GetComponent<Text>().text = string.Empty + i; //カット残機保存
+        int cutRemain = PlayerPrefs.GetInt("cutRemain");
+        this.GetComponent<Text>().text = string.Empty + cutRemain; //カット残機保存
 
 
 
