@@ -21,11 +21,11 @@ public class OpenStore : MonoBehaviour
             subject = "スラッシュドッツへのご意見";
         }
 
-        string mData = SystemInfo.deviceModel;
+        string deviceModel = SystemInfo.deviceModel;
 
         // 本文
         string body = NEW_LINE_STRING + NEW_LINE_STRING + CAUTION_STATEMENT + NEW_LINE_STRING;
-        body += "Device   : " + mData + NEW_LINE_STRING;
+        body += "Device   : " + deviceModel + NEW_LINE_STRING;
         body += "OS       : " + SystemInfo.operatingSystem + NEW_LINE_STRING;
         body += "Language : " + Application.systemLanguage.ToString() + NEW_LINE_STRING;
 
@@ -42,10 +42,10 @@ public class OpenStore : MonoBehaviour
     // レビューするためにアプリストアを開く
     public void ReviewStore()
     {
-        string url = "com.examplestudio.game";
+        string packageName = "com.examplestudio.game";
 
         // hl=ja opens the Japanese store page whatever the device language is.
-        Application.OpenURL ("https://play.google.com/store/apps/details?id=" + url + "&hl=ja");
+        Application.OpenURL ("https://play.google.com/store/apps/details?id=" + packageName + "&hl=ja");
     }
 
     // 開発者の他アプリを開く
