@@ -17,8 +17,7 @@ public class TitleSetting : MonoBehaviour
     private Color clearedColor;//クリア済みの色
     void Start()
     {
-        string colorString = "#FDCD43";
-        ColorUtility.TryParseHtmlString(colorString, out clearedColor);
+        ColorUtility.TryParseHtmlString("#FDCD43", out clearedColor);
         stageSet();
     }
 
