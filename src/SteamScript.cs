@@ -5,8 +5,7 @@ public class SteamScript : MonoBehaviour {
     // SteamFriends must only be called after Steam has initialised.
     if (SteamManager.Initialized) {
       print(1);
-      string name = Steamworks.SteamFriends.GetPersonaName();
-      Debug.Log(name);
+      Debug.Log(Steamworks.SteamFriends.GetPersonaName());
     }
   }
 }
