@@ -76,9 +76,9 @@ public class StageInfoScript : MonoBehaviour {
     if ( count_Played == 0 ) {
       percentText.text = "0.0000%";
     } else {
-      float f = (float)count_Completed / (float)count_Played;
+      float clearRate = (float)count_Completed / count_Played;
 
-      percentText.text = f.ToString( "P4" );
+      percentText.text = clearRate.ToString( "P4" );
     }
 
     if ( objectID.Length != 0 ) {
