@@ -9,8 +9,7 @@ public class PlayerSetting : MonoBehaviour
 
     void Start()
     {
-        string colorString = "#FDCD43";
-        ColorUtility.TryParseHtmlString(colorString, out clearedColor);
+        ColorUtility.TryParseHtmlString("#FDCD43", out clearedColor);
        
         int isBGM = PlayerPrefs.GetInt("isEnabledBGM",0);
         if (isBGM != 0)
