@@ -171,12 +171,12 @@ public class HomeSceneManager : MonoBehaviour
     {
         // The object name must parse as an integer page number, or int.Parse throws. For example,
         // "3" becomes -2.
-        int num = -(int.Parse(obj.name) - 1);
-        PlayerPrefs.SetInt("pageIndex", num);
-        ChangeSprite(num, false);
+        int pageIndex = -(int.Parse(obj.name) - 1);
+        PlayerPrefs.SetInt("pageIndex", pageIndex);
+        ChangeSprite(pageIndex, false);
 
         // For example, page "3" with a pageWidth of 1000 gives x = -550 - 2000 = -2550.
-        float x = -550 + num * PSR.pageWidth;
+        float x = -550 + pageIndex * PSR.pageWidth;
         DOTween.To(() => PSR.content.anchoredPosition, (v) => PSR.content.anchoredPosition = v,  new Vector2(x, PSR.content.anchoredPosition.y), 0.2f);
 
         // The target is compared with the current content x to pick the sound for the direction of
