@@ -212,8 +212,8 @@ public class HintManager : MonoBehaviour
 
     public void AlertWatchAd()
     {
-        int rmI = PlayerPrefs.GetInt("remainHint", 3);
-        if (rmI <= 0)
+        int remainHint = PlayerPrefs.GetInt("remainHint", 3);
+        if (remainHint <= 0)
         {
             PlayerPrefs.SetInt("alertWatchAd", 1);
         }
