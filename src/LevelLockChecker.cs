@@ -20,9 +20,9 @@ public static class LevelLockChecker
             return true;
         }
 
-        int prf = PlayerPrefs.GetInt("status" + level + "_" + (stage - 1));
+        int previousStageStatus = PlayerPrefs.GetInt("status" + level + "_" + (stage - 1));
         
-        return prf == 2;
+        return previousStageStatus == 2;
     }
 
     public static bool AblePreNext()
@@ -43,9 +43,9 @@ public static class LevelLockChecker
             return false;
         }
 
-        int prf = PlayerPrefs.GetInt("status" + PreSceneName, 0); //まだ値が入ってないときは0
+        int status = PlayerPrefs.GetInt("status" + PreSceneName, 0); //まだ値が入ってないときは0
 
-        if (prf == 2)
+        if (status == 2)
         {
             return true;
         }
