@@ -34,8 +34,7 @@ public class Ball : MonoBehaviour
     /// </summary>
     void Awake()
     {
-        string name = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
-        LevelLockChecker.PreSceneName = name;
+        LevelLockChecker.PreSceneName = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
     }
 
     void Start()
@@ -66,9 +65,9 @@ public class Ball : MonoBehaviour
         Vector3 cameraBottomLeft = Camera.main.ViewportToWorldPoint(new Vector3(0, 0, -10f));
         print("cameraBottomLeft : " + cameraBottomLeft);
 
-        float orgLim = cameraBottomLeft.x;
-        float widLim = cameraBottomLeft.y;
-        StageRect = new Rect(orgLim, widLim, orgLim * -2, widLim * -2);
+        float minX = cameraBottomLeft.x;
+        float minY = cameraBottomLeft.y;
+        StageRect = new Rect(minX, minY, minX * -2, minY * -2);
 
 
         ball_B = GameObject.Find("Ball_B");
