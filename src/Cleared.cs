@@ -212,23 +212,23 @@ public class Cleared : MonoBehaviour {
     /// </summary>
     public void SendAnalytics()
     {
-        string name = LevelLockChecker.PreSceneName;
+        string sceneName = LevelLockChecker.PreSceneName;
 
         try
         {
 
-            if (name.Length == 3)
+            if (sceneName.Length == 3)
             {
-                int worldNumber = int.Parse(name.Substring(0, 1));
+                int worldNumber = int.Parse(sceneName.Substring(0, 1));
 
 
                 dict["level_id_per_3"] = worldNumber / 3;
                 UnityEngine.Analytics.Analytics.CustomEvent("LevelPer3", dict);
             }
 
-            if (name.Length == 4)
+            if (sceneName.Length == 4)
             {
-                int worldNumber = int.Parse(name.Substring(0, 2));
+                int worldNumber = int.Parse(sceneName.Substring(0, 2));
 
 
                 dict["level_id_per_3"] = worldNumber / 3;
