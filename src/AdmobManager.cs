@@ -151,19 +151,19 @@ public class AdmobManager : MonoBehaviour
 
         AdRequest request = builder.Build();
 
-        interstitial.OnAdClosed += (object handler, System.EventArgs EventArgs) =>
+        interstitial.OnAdClosed += (object sender, System.EventArgs args) =>
         {
             interClosed();
             return;
         };
-        interstitial.OnAdFailedToLoad += (object handler, AdFailedToLoadEventArgs EventArgs) =>
+        interstitial.OnAdFailedToLoad += (object sender, AdFailedToLoadEventArgs args) =>
         {
             // A failed load counts as a close, so IsAdShowing is reset and the volume restored.
             interFailed();
             return;
         };
 
-        interstitial.OnAdLoaded += (object handler, System.EventArgs EventArgs) =>
+        interstitial.OnAdLoaded += (object sender, System.EventArgs args) =>
         {
             // Mutes audio in Update. AdClosedListener sets the volume back to 1.
             volumeOff = true;
@@ -212,23 +212,23 @@ public class AdmobManager : MonoBehaviour
         AdRequest request = builder.Build();
 
 
-        rewardBasedVideo.OnAdRewarded += (object handler, Reward EventArgs) =>
+        rewardBasedVideo.OnAdRewarded += (object sender, Reward reward) =>
         {
             rewarded();
             return;
         };
-        rewardBasedVideo.OnAdClosed += (object handler, System.EventArgs EventArgs) =>
+        rewardBasedVideo.OnAdClosed += (object sender, System.EventArgs args) =>
         {
             rewardClosed();
             return;
         };
-        rewardBasedVideo.OnAdFailedToLoad += (object handler, AdFailedToLoadEventArgs EventArgs) =>
+        rewardBasedVideo.OnAdFailedToLoad += (object sender, AdFailedToLoadEventArgs args) =>
         {
             rewardFailed();
             return;
         };
 
-        rewardBasedVideo.OnAdLoaded += (object handler, System.EventArgs EventArgs) =>
+        rewardBasedVideo.OnAdLoaded += (object sender, System.EventArgs args) =>
         {
             ApplovinManager.Instance.IsAdShowing = true;
             volumeOff = true;
