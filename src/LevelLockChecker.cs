@@ -13,7 +13,7 @@ public static class LevelLockChecker
     /// <summary>
     /// Stage 1 is always open. Other stages need the previous stage to be 2.
     /// </summary>
-    public static bool IsAvarable(int level, int stage)
+    public static bool IsAvailable(int level, int stage)
     {
         if (stage == 1)
         {

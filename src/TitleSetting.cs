@@ -56,7 +56,7 @@ public class TitleSetting : MonoBehaviour
                             if(!isUnlocked){
                                 // The index within the group assumes three levels per page. For
                                 // example, page 1, item 2 gives 3*1+2+1 = 6.
-                                if(!LevelLockChecker.IsAvarable(i,3*j+k+1)){
+                                if(!LevelLockChecker.IsAvailable(i,3*j+k+1)){
                                     level.GetComponent<Image>().color = new Color (1, 1, 1, 0.5f);
                                 }
                             } 

@@ -165,7 +165,7 @@ public class LevelTests : PlayTest
         Assert.Equal(0.5f, Get<UnityEngine.UI.Image>("1_3").color.a);
         Assert.Equal(1f, Get<UnityEngine.UI.Image>("5_1").color.a);
         PlayerPrefs.SetInt("status2_2", 2);
-        Assert.True(LevelLockChecker.IsAvarable(2, 3));
+        Assert.True(LevelLockChecker.IsAvailable(2, 3));
         Assert.False(LevelLockChecker.IsAllUnlocked());
         LevelLockChecker.UnlockAllStages();
         Assert.Equal(2, PlayerPrefs.GetInt("status2_2"));
