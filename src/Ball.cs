@@ -252,7 +252,7 @@ public class Ball : MonoBehaviour
                 float goBackSpeed = 0.02f;
                 // SetUpdate(true) runs the tweens on unscaled time, so they finish even if time is
                 // slowed. goBackSpeed is the duration in seconds.
-                Camera.main.transform.DOMove(new Vector3(0, 0, -10), goBackSpeed).SetUpdate(true).SetUpdate(true);
+                Camera.main.transform.DOMove(new Vector3(0, 0, -10), goBackSpeed).SetUpdate(true);
                 // The clear runs when the size tween ends, after the camera is back at size 35.
                 DOTween.To(() => Camera.main.orthographicSize, x => Camera.main.orthographicSize = x, 35, goBackSpeed).SetUpdate(true).OnComplete(clearMethod);
             }

@@ -134,9 +134,6 @@ public class Cleared : MonoBehaviour {
         // runs, so analytics are not sent.
         if ((screenImage_U != null) && (screenImage_T != null))
         {
-            Vector3 rightEnd = screenImage_T.transform.position;
-            Vector3 leftEnd = screenImage_U.transform.position;
-
             SEManager.Instance.Bump.Stop();
             SEManager.Instance.BumpEnd.Play();
 
