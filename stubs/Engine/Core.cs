@@ -912,6 +912,5 @@ namespace UnityEngine.SceneManagement
 }
 
 // Namespaces that src/ imports without using a type from them.
-namespace UnityEngine.PlayerLoop { public struct Initialization { } }
 namespace UnityEngine.Networking { public class UnityWebRequest { } }
 namespace UnityEngine.Rendering { public enum ShadowCastingMode { Off, On } }
